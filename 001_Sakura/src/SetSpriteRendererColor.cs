@@ -1,5 +1,6 @@
 using HutongGames.PlayMaker;
 using UnityEngine;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("Sakura.Color")]
 [Tooltip("Sets the sprite color of the Sprite Renderer")]

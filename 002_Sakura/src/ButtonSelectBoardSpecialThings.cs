@@ -93,7 +93,7 @@ public class ButtonSelectBoard : SakuraButton
 
         MenuBoardSelection.Instance.loadedBoardCameraPosition = new NewCameraPosition(_targetBoardPosition.transform.position, _levelBoard.cameraProjectionSize);
         // The reusable menu elements move in only once the camera arrives.
-        MainCamera.Instance.MoveCamera(MenuBoardSelection.Instance.loadedBoardCameraPosition, MenuBoardSelection.Instance.MoveReusuablesIn, boardMoveTime: _settings.boardMoveTime);
+        MainCamera.Instance.MoveCamera(MenuBoardSelection.Instance.loadedBoardCameraPosition, MenuBoardSelection.Instance.MoveReusuablesIn, transitionTime: _settings.boardMoveTime);
     }
 
     /// <summary>

@@ -5,13 +5,8 @@ using Sakura.Core;
 using Sakura.Core.DebugTools;
 using System.Linq;
 using Sakura.Core.Tools;
-using Sakura.Core.RNG;
-using Sakura.Core.Procedural.Primitives;
 using System;
-using Sakura.Core.PauseDurationManager;
 using Sakura.Core.SceneManagement;
-using Sakura.Core.Extras.SaveLoad;
-using Steamworks;
 using Sakura.Core.Platforms;
 using Sakura.Core.Extras.Achievements;
 

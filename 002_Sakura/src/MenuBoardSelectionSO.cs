@@ -1,4 +1,3 @@
-using Sakura.Tools.CustomAttributes;
 using UnityEngine;
 using Sakura.Core;
 

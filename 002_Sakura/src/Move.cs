@@ -74,7 +74,7 @@ public class Move : CustomBaseClass
             jumpedPiece.isMoving = false;
         }
 
-        movedPiece.MovePieceToNewHole(inversePath, jumpedPiece, true, isUndo: false, isUndoRedo: false);
+        movedPiece.MovePieceToNewHole(inversePath, jumpedPiece, true, isUndo: false);
         yield return Timing.WaitForOneFrame;
     }
 
@@ -121,7 +121,7 @@ public class Move : CustomBaseClass
         Singleton<MovementManager>.Instance.AttemptToSelectLastPieceUsed();
         Singleton<MovementManager>.Instance.currentUndoRedoMove = this;
         Singleton<MovementManager>.Instance.lastMovedPiecePosition = finalPosition;
-        movedPiece.MovePieceToNewHole(pathTaken, jumpedPiece, applyPositionDirectly: false, isUndo: false, isUndoRedo: false);
+        movedPiece.MovePieceToNewHole(pathTaken, jumpedPiece, moveImmediately: false, isUndo: false);
     }
 
     private void RedoMovementLocally()

@@ -1,4 +1,3 @@
-using BansheeGz.BGSpline.Components;
 using Sakura.Core;
 using Sakura.Core.Tools;
 using UnityEngine;

@@ -22,7 +22,7 @@ public class SettingsMovementsDoneText : CustomMonoBehaviour
         int value = _PEGPiecesMoved.LocalValue;
         // Values above 99999 are capped; below that, a separator is inserted, for example 12345
         // shows as "12 345".
-        _thisText.text = value > 99999 ? "99 999+" : value.ToString().AddCharEveryNthChar(' ');
+        _thisText.text = value > 99999 ? "99 999+" : value.ToString().AddCharEveryNthChar(' ', 3, true);
     }
     #endregion
 

@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using CydaLin.Tween.Tweener;
+using UnityEngine;
+
 namespace CydaLin.Tween
 {
     /// <summary>
@@ -52,5 +56,106 @@ namespace CydaLin.Tween
         /// </para>
         /// </summary>
         PingPong
+    }
+}
+
+namespace CydaLin.Tween
+{
+    /// <summary>
+    ///団 Plays its <see cref="Tweener.TweenAnimation"/>s (those listed, else those on its object)
+    ///団 over <see cref="duration"/> seconds while enabled: the time runs at <see cref="speed"/>
+    ///団 (backward when negative), is wrapped by <see cref="wrapMode"/>, and <see cref="playMode"/>
+    ///団 says when the player disables itself.
+    /// </summary>
+    public class TweenPlayer : MonoBehaviour
+    {
+        public List<TweenAnimation> animations = new List<TweenAnimation>();
+        public float duration = 1f;
+        public float speed = 1f;
+        public PlayMode playMode = PlayMode.StopWhenForwardToEnding;
+        public WrapMode wrapMode = WrapMode.Clamp;
+        public TimeMode timeMode = TimeMode.Normal;
+
+        /// <summary>
+        ///団 Seconds played, before wrapping.
+        /// </summary>
+        public float time;
+
+        /// <summary>
+        ///団 Each animation records its state at Awake.
+        /// </summary>
+        private void Awake()
+        {
+            if (animations.Count == 0)
+            {
+                animations.AddRange(GetComponents<TweenAnimation>());
+            }
+            foreach (TweenAnimation animation in animations)
+            {
+                animation.OnRecord();
+            }
+        }
+
+        /// <summary>
+        ///団 Puts every animation back in its recorded state.
+        /// </summary>
+        public void Restore()
+        {
+            foreach (TweenAnimation animation in animations)
+            {
+                animation.OnRestore();
+            }
+        }
+
+        private void Update()
+        {
+            time += speed * (timeMode == TimeMode.Unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+
+            bool stop = false;
+            if ((playMode == PlayMode.StopWhenForwardToEnding || playMode == PlayMode.BothStop) && time >= duration)
+            {
+                time = duration;
+                stop = true;
+            }
+            else if ((playMode == PlayMode.StopWhenBackToBeginning || playMode == PlayMode.BothStop) && time <= 0f)
+            {
+                time = 0f;
+                stop = true;
+            }
+
+            float factor = duration > 0f ? Wrap(time) / duration : 1f;
+            foreach (TweenAnimation animation in animations)
+            {
+                if (animation != null && animation.enabled)
+                {
+                    animation.OnTween(factor);
+                }
+            }
+
+            if (stop)
+            {
+                enabled = false;
+            }
+        }
+
+        /// <summary>
+        ///団 The time within 0..duration as <see cref="wrapMode"/> says.
+        /// </summary>
+        private float Wrap(float t)
+        {
+            if (wrapMode == WrapMode.Clamp || duration <= 0f)
+            {
+                return Mathf.Clamp(t, 0f, duration);
+            }
+
+            if (wrapMode == WrapMode.Loop)
+            {
+                // Exactly at the end of a forward play the last frame is the end, not the start.
+                return (t == duration) ? t : t - Mathf.Floor(t / duration) * duration;
+            }
+
+            float r = t - Mathf.Floor(t / (2f * duration)) * 2f * duration;
+            return duration - Mathf.Abs(r - duration);
+        }
     }
 }

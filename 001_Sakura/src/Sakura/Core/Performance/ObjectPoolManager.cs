@@ -16,7 +16,7 @@ namespace Sakura.Core.Performance
 
     [Serializable]
     [EditableEntry(typeof(EditableOrderedDictionary_GameObject_ObjectPool))]
-    public sealed class OrderedDictionary_GameObject_ObjectPool : OrderedDictionary<GameObject, ObjectPool>
+    public sealed class OrderedDictionary_GameObject_ObjectPool : Rotorz.Extras.Collections.OrderedDictionary<GameObject, ObjectPool>
     { }
 
     /// <summary>

@@ -17,7 +17,7 @@ namespace Sakura.Core.Quests
     /// </summary>
     [Serializable]
     [EditableEntry(typeof(EditableOrderedDictionary_String_QuestInstance))]
-    public sealed class OrderedDictionary_String_QuestInstance : OrderedDictionary<string, QuestInstance> { }
+    public sealed class OrderedDictionary_String_QuestInstance : Rotorz.Extras.Collections.OrderedDictionary<string, QuestInstance> { }
 
     /// <summary>
     /// Boilerplate class. Required for code readability purposes and to have an easier to write code.

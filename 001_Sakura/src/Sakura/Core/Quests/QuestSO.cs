@@ -244,7 +244,7 @@ namespace Sakura.Core.Quests
                         sb.Append($"{(isPreReqList ? "CLEAR CONDITION" : "PRE-REQUIREMENT")} that requires the current quest for it to be ");
                         sb.Append($"{(isPreReqList ? "cleared" : "started")}");
                         sb.Append($". Meaning that it will be impossible to ever {(isPreReqList ? "start this quest." : "finish this quest.")}");
-                        sb.Append($"\n\nTo clarify think the following: {(isPreReqList ? 
+                        sb.Append("\n\nTo clarify think the following: ").Append($@"{(isPreReqList ? 
                             "Quest A (This Quest) needs Quest B to be completed before it can start. However, for Quest B to be completed, it needs Quest A to be completed. Therefore neither Quest A (this Quest) will be able to start, nor Quest B to finish." : 
                             "Quest A (This Quest) can only be completed once Quest B is completed. However, for Quest B to even start, it needs Quest A to be completed. Therefore neither Quest A (this Quest) will be able to finish, nor Quest B to begin.")}");
                     }

@@ -21,7 +21,7 @@ namespace Sakura.Core.Tools
 			yield return Timing.WaitForOneFrame;
 			yield return Timing.WaitForOneFrame;
 
-			SakuraSceneManager.LoadScene (sceneToLoad);
+			SakuraSceneManager.LoadScene (sceneToLoad, UnityEngine.SceneManagement.LoadSceneMode.Single);
 		}
 	}
 }

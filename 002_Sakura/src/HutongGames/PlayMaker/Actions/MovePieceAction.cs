@@ -1,6 +1,5 @@
 using MovementEffects;
 using Sakura.Core;
-using Sakura.Core.PEG.Audio;
 using Sakura.Core.Tools;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using MovementEffects;
 using Sakura.Core;
-using Sakura.Core.PEG.Audio;
 using Sakura.Core.Tools;
 using Sakura.Core.UI;
 using Spine.Unity;

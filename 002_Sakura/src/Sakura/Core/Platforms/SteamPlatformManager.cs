@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Steamworks;
 using Sakura.Core.Extras.Achievements;
 using MovementEffects;
 using System.Text;

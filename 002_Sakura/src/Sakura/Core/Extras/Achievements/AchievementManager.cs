@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Sakura.Core;
-using Sakura.Core.RNG;
 using Rotorz.Extras.Collections;
 
 namespace Sakura.Core.Extras.Achievements
 {
     [System.Serializable]
     [EditableEntry(typeof(EditableOrderedDictionary_String_AchievementInstance))]
-    public sealed class OrderedDictionary_String_AchievementInstance : OrderedDictionary<string, AchievementInstance> {}
+    public sealed class OrderedDictionary_String_AchievementInstance : Rotorz.Extras.Collections.OrderedDictionary<string, AchievementInstance> {}
     public sealed class EditableOrderedDictionary_String_AchievementInstance : EditableEntry<OrderedDictionary_String_AchievementInstance> {}
 
     /// <summary>

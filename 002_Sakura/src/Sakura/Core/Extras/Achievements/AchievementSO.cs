@@ -1,11 +1,6 @@
 using System;
 using UnityEngine;
-using Sakura.Core.CameraControl;
-using Sakura.Core.Data;
-using Sakura.Core.LevelCreation;
 using Sakura.Core.Tools;
-using Sakura.Core.RNG;
-using Sakura.Core.Extras.SaveLoad;
 using Sakura.Core.Platforms;
 
 namespace Sakura.Core.Extras.Achievements

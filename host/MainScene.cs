@@ -1,0 +1,136 @@
+using System;
+using Sakura.Core;
+using Sakura.Core.Tools;
+using Sakura.Core.UI;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using Persistence = Sakura.Core.BaseSakuraVariableSO.EVariablePersistenceType;
+
+namespace Host
+{
+    /// <summary>
+    /// The Main scene, the one the game plays in: the framework's managers and the settings area
+    /// with its audio and video controls.
+    /// </summary>
+    public static partial class MainScene
+    {
+        /// <summary>The audio channels in AudioSliderController.EAudioType's order.</summary>
+        public static readonly string[] Channels = { "Master", "BGM", "SE", "Actions", "Footsteps", "Menus", "ME", "Ambient", "Jingles", "Voice" };
+
+        public static void Build()
+        {
+            GameObject camera = Host.Build.Object("Main Camera");
+            camera.tag = "MainCamera";
+            Camera cameraComponent = Host.Build.Add<Camera>(camera);
+            cameraComponent.orthographic = true;
+            cameraComponent.orthographicSize = 5f;
+
+            BuildFramework();
+            BuildSettingsArea();
+            Host.Build.Finish();
+        }
+
+        /// <summary>The framework's managers; they live across scene loads.</summary>
+        private static void BuildFramework()
+        {
+            GameObject managers = Host.Build.Object("Sakura Managers");
+            Host.Build.Add<ScenePersistentGameObject>(managers);
+            Host.Build.Add<SakuraVariableManager>(managers);
+
+            var initialization = new InitializationSettings();
+            Host.Build.Set(initialization,
+                ("settings", Host.Build.Asset<InitializationSettingsSO>("Initialization Settings", ("targetFrameRate", 60))),
+                ("_firstTimePlaying", Host.Build.Bool("FirstTimePlaying", true)),
+                ("_funValue", Host.Build.Int("FunValue")),
+                ("_secondsPlayed", Host.Build.Int("SecondsPlayed")));
+
+            var audio = new AudioSettings { masterMixer = new AudioMixer { name = "Master Mixer" } };
+            foreach (string channel in Channels)
+            {
+                var option = new AudioOption
+                {
+                    Volume = Host.Build.Variable<SakuraFloat, SakuraFloatSO, float>(channel + "Volume", 1f, Persistence.ImmediatePersistent),
+                    IsMute = Host.Build.Variable<SakuraBool, SakuraBoolSO, bool>(channel + "IsMute", false, Persistence.ImmediatePersistent)
+                };
+                Host.Build.Set(audio, ("_" + channel.ToLowerInvariant(), option));
+            }
+
+            var saveFile = new SaveFileSettings();
+            saveFile.preDefinedSettings = Host.Build.Asset<SaveFileSettingsSO>("Save File Settings",
+                ("divideTemporalFromPersistent", true), ("encryptFiles", true), ("keepLastValidSessionValues", true));
+
+            var video = new VideoSettings
+            {
+                vSync = Host.Build.Variable<SakuraInt, SakuraIntSO, int>("VSync", 1, Persistence.ImmediatePersistent),
+                selectedWindowedResolution = Host.Build.Variable<SakuraInt, SakuraIntSO, int>("SelectedWindowedResolution", 0, Persistence.ImmediatePersistent),
+                selectedFullscreenResolution = Host.Build.Variable<SakuraInt, SakuraIntSO, int>("SelectedFullscreenResolution", 0, Persistence.ImmediatePersistent),
+                usingFullscreen = Host.Build.Variable<SakuraBool, SakuraBoolSO, bool>("UsingFullscreen", true, Persistence.ImmediatePersistent)
+            };
+
+            Host.Build.Add<GameSettingsManager>(managers,
+                ("initializationSettings", initialization), ("audioSettings", audio),
+                ("saveFileSettings", saveFile), ("videoSettings", video));
+            Host.Build.Add<InitializationManager>(managers);
+            Host.Build.Add<ResolutionManager>(managers);
+            Host.Build.Add<UIHelper>(managers, ("areInteractablesLocked", Host.Build.Bool("AreInteractablesLocked")));
+        }
+
+        /// <summary>
+        /// The settings area: a volume text, slider and mute toggle for each channel, and the
+        /// resolution, fullscreen and vSync controls with their Apply button.
+        /// </summary>
+        private static void BuildSettingsArea()
+        {
+            GameObject area = Host.Build.Object("Settings Area");
+            Host.Build.Add<Canvas>(area);
+
+            for (int i = 0; i < Channels.Length; i++)
+            {
+                var type = (AudioSliderController.EAudioType)i;
+                GameObject text = Host.Build.Object(Channels[i] + " Volume Text", area.transform);
+                Host.Build.Add<Text>(text);
+                VolumeText volumeText = Host.Build.Add<VolumeText>(text, ("audioType", type));
+
+                GameObject slider = Host.Build.Object(Channels[i] + " Volume", area.transform);
+                Slider sliderComponent = Host.Build.Add<Slider>(slider);
+                AudioSliderController sliderController = Host.Build.Add<AudioSliderController>(slider, ("audioType", type));
+                sliderComponent.onValueChanged.AddListener(sliderController.UpdateSettingsValue);
+                sliderComponent.onValueChanged.AddListener(value => volumeText.UpdateText());
+
+                GameObject mute = Host.Build.Object(Channels[i] + " Mute", area.transform);
+                Toggle toggle = Host.Build.Add<Toggle>(mute);
+                AudioToggleController toggleController = Host.Build.Add<AudioToggleController>(mute, ("audioType", (AudioToggleController.EAudioType)i));
+                toggle.onValueChanged.AddListener(toggleController.UpdateSettingsValue);
+            }
+
+            GameObject resolution = Host.Build.Object("Resolution", area.transform);
+            Dropdown resolutionDropdown = Dropdown(resolution);
+            ResolutionDropdownController resolutionController = Host.Build.Add<ResolutionDropdownController>(resolution);
+            resolutionDropdown.onValueChanged.AddListener(resolutionController.UpdateSettingsValue);
+
+            GameObject fullscreen = Host.Build.Object("Fullscreen", area.transform);
+            Toggle fullscreenToggle = Host.Build.Add<Toggle>(fullscreen);
+            FullscreenToggleController fullscreenController = Host.Build.Add<FullscreenToggleController>(fullscreen, ("resolutionsList", resolutionController));
+            fullscreenToggle.onValueChanged.AddListener(fullscreenController.UpdateSettingsValue);
+
+            GameObject vSync = Host.Build.Object("VSync", area.transform);
+            Dropdown vSyncDropdown = Dropdown(vSync);
+            vSyncDropdown.AddOptions(new System.Collections.Generic.List<string> { "No vSync", "Every V Blank", "Every Second V Blank" });
+            VSyncDropdownController vSyncController = Host.Build.Add<VSyncDropdownController>(vSync);
+            vSyncDropdown.onValueChanged.AddListener(vSyncController.UpdateSettingsValue);
+
+            GameObject apply = Host.Build.Object("Apply", area.transform);
+            Button applyButton = Host.Build.Add<Button>(apply);
+            VideoSettingsApplyButtonController applyController = Host.Build.Add<VideoSettingsApplyButtonController>(apply);
+            applyButton.onClick.AddListener(applyController.ApplyChanges);
+        }
+
+        /// <summary>A dropdown with its caption label.</summary>
+        private static Dropdown Dropdown(GameObject item)
+        {
+            GameObject label = Host.Build.Object("Label", item.transform);
+            return Host.Build.Add<Dropdown>(item, ("captionText", Host.Build.Add<Text>(label)));
+        }
+    }
+}

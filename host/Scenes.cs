@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>The game's scenes, registered by name with the code that builds each.</summary>
+    public static class Scenes
+    {
+        public const string Logo = "Logo";
+        public const string Main = "Main";
+
+        public static void Register()
+        {
+            SceneManager.Register(Logo, LogoScene.Build);
+            SceneManager.Register(Main, MainScene.Build);
+        }
+
+        /// <summary>A blank placeholder for missing art and sound.</summary>
+        public static AudioClip Clip(string name)
+        {
+            AudioClip clip = AudioClip.Create(name, 44100, 1, 44100, false);
+            return clip;
+        }
+    }
+}

@@ -1,0 +1,185 @@
+// Stand-in for UnityEngine's rendering types (Unity engine): Camera (orthographic mapping between
+// screen and world), renderers, materials, meshes, sprites and textures. Nothing is drawn; the
+// values a player would see are kept.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    /// <summary>A camera; <see cref="main"/> is the first enabled camera tagged MainCamera (else the first).</summary>
+    public sealed class Camera : Behaviour
+    {
+        public float orthographicSize { get; set; } = 5f;
+        public bool orthographic { get; set; } = true;
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public float aspect => (float)Screen.width / Screen.height;
+
+        public static Camera main =>
+            Object.FindObjectsOfType<Camera>().Where(c => c.enabled).OrderBy(c => c.CompareTag("MainCamera") ? 0 : 1).FirstOrDefault();
+
+        /// <summary>Screen pixels to world (orthographic: the camera's height spans 2*orthographicSize).</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float unitsPerPixel = 2f * orthographicSize / Screen.height;
+            var local = new Vector3((p.x - Screen.width / 2f) * unitsPerPixel, (p.y - Screen.height / 2f) * unitsPerPixel, p.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float pixelsPerUnit = Screen.height / (2f * orthographicSize);
+            return new Vector3(local.x * pixelsPerUnit + Screen.width / 2f, local.y * pixelsPerUnit + Screen.height / 2f, local.z);
+        }
+    }
+
+    /// <summary>Base of the renderers: visibility, material and sorting.</summary>
+    public class Renderer : Component
+    {
+        private Material sharedMat;
+        private bool materialInstanced;
+
+        public bool enabled { get; set; } = true;
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+
+        public Material sharedMaterial
+        {
+            get => sharedMat;
+            set { sharedMat = value; materialInstanced = false; }
+        }
+
+        /// <summary>This renderer's own copy of the material (made on first use, as Unity does).</summary>
+        public Material material
+        {
+            get
+            {
+                if (!materialInstanced && sharedMat != null) { sharedMat = new Material(sharedMat); materialInstanced = true; }
+                return sharedMat;
+            }
+            set => sharedMaterial = value;
+        }
+
+    }
+
+    /// <summary>Shows a sprite tinted by a colour.</summary>
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+
+    public sealed class MeshRenderer : Renderer
+    {
+    }
+
+    /// <summary>Holds the mesh a MeshRenderer shows.</summary>
+    public sealed class MeshFilter : Component
+    {
+        public Mesh sharedMesh { get; set; }
+        public Mesh mesh
+        {
+            get => sharedMesh ?? (sharedMesh = new Mesh());
+            set => sharedMesh = value;
+        }
+    }
+
+    /// <summary>Geometry: vertices, triangles, uvs, normals, bounds.</summary>
+    public sealed class Mesh : Object
+    {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector3[] normals { get; set; } = new Vector3[0];
+        public Bounds bounds { get; set; }
+
+        public void RecalculateBounds()
+        {
+            if (vertices.Length == 0) { bounds = new Bounds(); return; }
+            var b = new Bounds(vertices[0], Vector3.zero);
+            foreach (Vector3 v in vertices) b.Encapsulate(v);
+            bounds = b;
+        }
+
+        /// <summary>Vertex normals: the normalized sum of the face normals around each vertex.</summary>
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[vertices.Length];
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
+                Vector3 face = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
+                n[a] += face; n[b] += face; n[c] += face;
+            }
+            normals = n.Select(v => v.normalized).ToArray();
+        }
+    }
+
+    /// <summary>A shader, known by name.</summary>
+    public sealed class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    /// <summary>A material: a shader and named colours/floats/textures.</summary>
+    public class Material : Object
+    {
+        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+
+        public Shader shader { get; set; }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            foreach (var p in source.properties) properties[p.Key] = p.Value;
+        }
+
+        public void SetColor(string n, Color v) => properties[n] = v;
+        public Color GetColor(string n) => properties.TryGetValue(n, out object v) ? (Color)v : Color.white;
+        public void SetFloat(string n, float v) => properties[n] = v;
+        public float GetFloat(string n) => properties.TryGetValue(n, out object v) ? (float)v : 0f;
+    }
+
+    /// <summary>An image with a size in pixels.</summary>
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    /// <summary>A 2D texture (no pixels are kept).</summary>
+    public sealed class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    /// <summary>A part of a texture shown in world units (pixelsPerUnit pixels per unit).</summary>
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+
+        /// <summary>Bounds in local units, centred on the pivot.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                var size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
+                var center = new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f);
+                return new Bounds(center, size);
+            }
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite
+        {
+            texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit
+        };
+    }
+}
