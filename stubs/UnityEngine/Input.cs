@@ -47,6 +47,15 @@ namespace UnityEngine
             releaseNext.Add(KeyCode.Mouse0 + button);
         }
 
+        /// <summary>Holds a mouse button (true) from the next Step until it is let go (false): GetMouseButton in every
+        /// Step between, GetMouseButtonDown/GetMouseButtonUp in the first Step after each change.</summary>
+        public static void SetMouseButtonHeld(int button, bool held)
+        {
+            mouseDown[button] = held && !mouseHeld[button];
+            mouseUp[button] = !held && mouseHeld[button];
+            mouseHeld[button] = held;
+        }
+
         /// <summary>Where the pointer is (screen pixels).</summary>
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
 
@@ -56,6 +65,7 @@ namespace UnityEngine
             up.Clear();
             down.Clear();
             Array.Clear(mouseUp, 0, 3);
+            Array.Clear(mouseDown, 0, 3);
             foreach (KeyCode k in releaseNext)
             {
                 int b = k - KeyCode.Mouse0;
