@@ -10,8 +10,8 @@ using Persistence = Sakura.Core.BaseSakuraVariableSO.EVariablePersistenceType;
 namespace Host
 {
     /// <summary>
-    /// The Main scene, the one the game plays in: the framework's managers and the settings area
-    /// with its audio and video controls.
+    /// The Main scene, the one the game plays in: the framework's managers, the settings area
+    /// with its audio and video controls, and the play part (MainScene.Play.cs).
     /// </summary>
     public static partial class MainScene
     {
@@ -28,6 +28,8 @@ namespace Host
 
             BuildFramework();
             BuildSettingsArea();
+            BuildExtras();
+            BuildTutorial(BuildPlay<GameManager>(camera));
             Host.Build.Finish();
         }
 
@@ -73,7 +75,7 @@ namespace Host
                 ("saveFileSettings", saveFile), ("videoSettings", video));
             Host.Build.Add<InitializationManager>(managers);
             Host.Build.Add<ResolutionManager>(managers);
-            Host.Build.Add<UIHelper>(managers, ("areInteractablesLocked", Host.Build.Bool("AreInteractablesLocked")));
+            Host.Build.Add<UIHelper>(managers, ("areInteractablesLocked", RuntimeBool("AreInteractablesLocked")));
         }
 
         /// <summary>

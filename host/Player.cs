@@ -13,7 +13,7 @@ namespace Host
 {
     /// <summary>
     /// Does Unity's part for a player: steps the frames and turns the commands
-    /// wait, click, key, set, show and quit into waits, taps and keys.
+    /// wait, click, key, touch, set, show and quit into waits, taps and keys.
     /// </summary>
     public class Player
     {
@@ -48,6 +48,7 @@ namespace Host
                 case "wait": Wait(float.Parse(argument, CultureInfo.InvariantCulture)); break;
                 case "click": Click(argument); break;
                 case "key": Key(argument); break;
+                case "touch": Touch(int.Parse(argument)); break;
                 case "set": Set(argument); break;
                 case "show": Show(argument); break;
                 case "quit": HasQuit = true; break;
@@ -97,6 +98,16 @@ namespace Host
             if (!Enum.TryParse(keyName, true, out KeyCode key)) { _out.WriteLine("unknown key: " + keyName); return; }
             Input.PressKey(key);
             Frame();
+        }
+
+        /// <summary>A tap of that many fingers: they touch down in one frame and lift in the next.</summary>
+        public void Touch(int fingers)
+        {
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+            {
+                Input.SetTouches(Enumerable.Range(0, fingers).Select(i => new UnityEngine.Touch { fingerId = i, phase = phase, tapCount = 1 }).ToArray());
+                Frame();
+            }
         }
 
         /// <summary>
@@ -173,6 +184,7 @@ namespace Host
                     case SpriteRenderer sprite when sprite.enabled: text.Append(" color=").Append(Hex(sprite.color)); break;
                     case AudioSource audio when audio.isPlaying: text.Append(" playing=").Append(audio.clip != null ? audio.clip.name : "?"); break;
                     case Canvas canvas: text.Append(canvas.enabled ? " canvas=on" : " canvas=off"); break;
+                    case Sakura.Core.DebugTools.FPSCounter fps: text.Append(fps.enabled ? " fps-counter=on" : " fps-counter=off"); break;
                 }
             }
             return text.ToString();
@@ -198,8 +210,10 @@ namespace Host
         {
             var all = new List<Transform>();
             foreach (GameObject root in EngineLoop.RootObjects()) { Collect(root.transform, all); }
-            List<Transform> found = all.Where(t => PathOf(t) == name).ToList();
-            if (found.Count == 0) { found = all.Where(t => PathOf(t).EndsWith("/" + name)).ToList(); }
+            // A copy is named by its original's path too ("Board Line/Hole 3" for "Board Line(Clone)/Hole 3").
+            Func<Transform, string> path = t => PathOf(t).Replace("(Clone)", string.Empty);
+            List<Transform> found = all.Where(t => PathOf(t) == name || path(t) == name).ToList();
+            if (found.Count == 0) { found = all.Where(t => PathOf(t).EndsWith("/" + name) || path(t).EndsWith("/" + name)).ToList(); }
             if (found.Count > 1 && found.Count(t => t.gameObject.activeInHierarchy) == 1) { found = found.Where(t => t.gameObject.activeInHierarchy).ToList(); }
             if (found.Count == 1) { return found[0].gameObject; }
             if (!quiet) { _out.WriteLine((found.Count == 0 ? "not found: " : "more than one: ") + name); }

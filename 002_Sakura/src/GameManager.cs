@@ -774,6 +774,7 @@ public class GameManager : Singleton<GameManager> {
         CleanPossibleMovements();
         if (deselectPiece) {
             DeselectPEGPiece();
+            loadedLevelBoard.currentlySelected = null;
         }
     }
 

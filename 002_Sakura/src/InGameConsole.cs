@@ -98,7 +98,7 @@ public class InGameConsole : CustomMonoBehaviour
 
         DebugCommands.Instance.AddCommand("help", PrintHelp, "Prints list of commands.");
         DebugCommands.Instance.AddCommand("clear", Clear, "Clears all text from the debug console.");
-        DebugCommands.Instance.AddCommand("loadscene", LoadScene, "Loads the scene with the given name.", "<scene_name>");
+        DebugCommands.Instance.AddCommand("loadscene", LoadScene, "Loads the scene with the given name.", "<scene_name> <Single|Additive>");
         DebugCommands.Instance.AddCommand("tfps", ToggleFPSCounter, "Toggle the FPS Counter.");
 
         DebugCommands.Instance.AddCommand("prachs", PrintAchievementsList, "Print All Pre-Loaded Achievements");
@@ -500,6 +500,8 @@ public class InGameConsole : CustomMonoBehaviour
             {
                 line = line.GetStringWithAppend(string.Format(" - {0}", command.description));
             }
+
+            Debug.Log(line);
         }
     }
 
@@ -615,6 +617,7 @@ public class InGameConsole : CustomMonoBehaviour
         for (int i = 0; i < Singleton<AchievementManager>.Instance.preLoadedAchievements.Count; i++)
         {
             AchievementSO achievement = Singleton<AchievementManager>.Instance.preLoadedAchievements[i];
+            Debug.Log(string.Format("{0}: {1}", i, achievement.achievementName));
         }
     }
     #endregion

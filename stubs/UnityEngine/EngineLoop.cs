@@ -76,7 +76,7 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys everything (scenes and DontDestroyOnLoad), clears registries and resets Time, Input,
-        /// Screen and the Application records (the FrameUpdate/LateFrameUpdate subscribers are kept).</summary>
+        /// Screen, the Application records and the social records (users signed out) (the FrameUpdate/LateFrameUpdate subscribers are kept).</summary>
         public static void Reset()
         {
             foreach (GameObject g in RootObjects()) DestroyNow(g);
@@ -93,6 +93,7 @@ namespace UnityEngine
             Screen.ResetScreen();
             Application.IsQuitting = false;
             Application.OpenedUrls.Clear();
+            SocialPlatforms.Local.ResetRecords();
         }
 
         #region Messages
