@@ -179,8 +179,8 @@ namespace Host
         /// </summary>
         private static void BuildSecretCode()
         {
-            GameObject secretArea = Host.Build.Object("Secret Area", null, new Vector3(0f, -60f, -10f));
-            GameObject code = Host.Build.Object("Secret Code");
+            GameObject secretArea = Host.Build.Object("Secret Area", null, new Vector3(0f, -60f, 0f));
+            GameObject code = Host.Build.Object("Secret Code", null, new Vector3(0f, -4f, 0f));
             Host.Build.Add<EmilaiaCode>(code, ("_secretAreaTransform", secretArea.transform), ("_secretAreaOrtographicSize", 5f));
             for (int i = 0; i < SecretCodeLetters.Length; i++)
             {

@@ -44,7 +44,7 @@ namespace Host
             foreach (PieceType type in new[] { PieceType.Red, PieceType.Blue })
             {
                 string colour = type.ToString().ToLowerInvariant();
-                Host.Build.Set(pegs, (colour + "PEGPiece", PegPrefab(pegs, type)), (colour + "PEGPieceOutline", OutlinePrefab(type)));
+                Host.Build.Set(pegs, (colour + "PEGPiece", PegPrefab<PEGPiece>(pegs, type, type + " Peg")), (colour + "PEGPieceOutline", OutlinePrefab(type)));
             }
             BoardSettings = Host.Build.Asset<BoardManagerSO>("Board Settings", ("animationSpeed", animationSpeed));
             foreach (Board.BoardType type in Boards.Types)
@@ -58,7 +58,7 @@ namespace Host
             const int Lines = 8;
             TManager manager = Host.Build.Add<TManager>(managers,
                 ("_settings", Host.Build.Asset<GameManagerSO>("Game Manager Settings", ("lineSEs", Enumerable.Range(1, Lines).Select(i => Sound("Line " + i)).ToList()))),
-                ("_loadedLevelIndex", RuntimeInt("LoadedLevelIndex")),
+                ("_loadedLevelIndex", LoadedLevelIndex()),
                 ("_PEGPiecesMoved", Host.Build.Int("PEGPiecesMoved")),
                 ("_levelsCleared", Host.Build.Int("LevelsCleared")),
                 ("_dailyLevelsCleared", Host.Build.Int("DailyLevelsCleared")),
@@ -79,19 +79,24 @@ namespace Host
             Host.Build.Add<DiscardPileManager>(pile, ("farLeft", Host.Build.Object("Far Left", pile.transform).transform),
                 ("farRight", Host.Build.Object("Far Right", pile.transform).transform));
 
-            GameObject pools = Host.Build.Object("Object Pools");
-            ObjectPoolManager poolManager = Host.Build.Add<ObjectPoolManager>(pools);
-            ObjectPool Pool(GameObject prefab, int size)
-            {
-                ObjectPool pool = Host.Build.Add<ObjectPool>(Host.Build.Object(prefab.name + " Pool", pools.transform),
-                    ("settings", Host.Build.Asset<ObjectPoolSettingsSO>(prefab.name + " Pool Settings", ("pooledObject", prefab), ("initialPoolSize", size),
-                        ("maxPoolSizeOption", ObjectPoolSettingsSO.PoolSizeOptions.IndefiniteMax))));
-                poolManager.allObjectPools.Add(prefab, pool);
-                return pool;
-            }
-            Host.Build.Add<ObjectPools>(pools, ("redPEGPieceObjectPool", Pool(pegs.redPEGPiece, 20)), ("redPEGPieceOutlineObjectPool", Pool(pegs.redPEGPieceOutline, 6)),
+            _pools = Host.Build.Object("Object Pools");
+            Host.Build.Add<ObjectPoolManager>(_pools);
+            Host.Build.Add<ObjectPools>(_pools, ("redPEGPieceObjectPool", Pool(pegs.redPEGPiece, 20)), ("redPEGPieceOutlineObjectPool", Pool(pegs.redPEGPieceOutline, 6)),
                 ("bluePEGPieceObjectPool", Pool(pegs.bluePEGPiece, 20)), ("bluePEGPieceOutlineObjectPool", Pool(pegs.bluePEGPieceOutline, 6)));
             return manager;
+        }
+
+        /// <summary>The Object Pools of the last build.</summary>
+        private static GameObject _pools;
+
+        /// <summary>A pool of the prefab under Object Pools, registered with the pool manager.</summary>
+        private static ObjectPool Pool(GameObject prefab, int size)
+        {
+            ObjectPool pool = Host.Build.Add<ObjectPool>(Host.Build.Object(prefab.name + " Pool", _pools.transform),
+                ("settings", Host.Build.Asset<ObjectPoolSettingsSO>(prefab.name + " Pool Settings", ("pooledObject", prefab), ("initialPoolSize", size),
+                    ("maxPoolSizeOption", ObjectPoolSettingsSO.PoolSizeOptions.IndefiniteMax))));
+            _pools.GetComponent<ObjectPoolManager>().allObjectPools.Add(prefab, pool);
+            return pool;
         }
 
         /// <summary>A sound asset with a blank clip.</summary>
@@ -102,16 +107,13 @@ namespace Host
         #region Tutorial and title
 
         /// <summary>
-        /// The camera areas of the tutorial and the title, the title screen with its FSM, the
-        /// board menu's manager (told of every cleared level) and the GameLoadManager that plays
-        /// the tutorial sequence on a first start.
+        /// The camera areas of the tutorial and the title, the title screen and the board menu
+        /// (MainScene.Menu.cs; the menu is told of every cleared level) and the GameLoadManager
+        /// that plays the tutorial sequence on a first start.
         /// </summary>
         public static void BuildTutorial(GameManager manager)
         {
-            GameObject title = Host.Build.Object("Title Screen");
-            Fsm titleAnimation = Graph(title, "Title Animation");
-            Run(titleAnimation, "Start", titleAnimation.Variables.AddBool("O - Animation Is Running"), new FsmStateAction[] { new Wait { time = 2f } });
-
+            GameObject title = BuildTitleScreen();
             Transform titleArea = Host.Build.Object("Title Area").transform;
             Transform tutorialArea = Host.Build.Object("Tutorial Area", null, new Vector3(0f, -20f, 0f)).transform;
             Host.Build.Set(manager, ("_tutorialArea", tutorialArea));
@@ -124,27 +126,6 @@ namespace Host
                 ("_tutorialClearedLevels", Host.Build.String("TutorialClearedLevels", new string('X', Levels.Tutorial.Length))),
                 ("_tutorialOrtographicSize", 5.5f), ("_tutorialTargetPosition", tutorialArea),
                 ("_tutorialLevelSequence", Levels.TutorialSequence()));
-        }
-
-        /// <summary>
-        /// The board menu's manager with its reusable elements, which it switches off on start (no
-        /// boards in it yet).
-        /// </summary>
-        private static void BuildBoardMenu()
-        {
-            GameObject menu = Host.Build.Object("Board Menu");
-            MenuBoardSelection selection = Host.Build.Add<MenuBoardSelection>(menu,
-                ("settings", Host.Build.Asset<MenuBoardSelectionSO>("Board Menu Settings")), ("_selectedLevelIndex", RuntimeInt("SelectedLevelIndex")));
-            T Element<T>(string name) where T : Component
-            {
-                GameObject item = Host.Build.Object(name, menu.transform);
-                Host.Build.Add<Button>(item);
-                return Host.Build.Add<T>(item);
-            }
-            Host.Build.Set(selection, ("_reusuableCancelSelectionCanvas", Host.Build.Add<Canvas>(Host.Build.Object("Cancel Selection Canvas", menu.transform))),
-                ("_reusuableMoveToSettingsButton", Element<ButtonMoveToSettings>("Settings Button")),
-                ("_backToBoardSelection", Element<ButtonBackToBoardSelectionMenu>("Back Button")),
-                ("_levelsClearedLegend", Element<ImageLevelSelectLegend>("Levels Cleared Legend")));
         }
 
         #endregion
@@ -232,9 +213,9 @@ namespace Host
         /// the "Move Towards Target" and "Discard Piece" FSMs raising their running flags while
         /// the move or the discard runs.
         /// </summary>
-        private static GameObject PegPrefab(PEGPieceManagerSO s, PieceType type)
+        private static GameObject PegPrefab<T>(PEGPieceManagerSO s, PieceType type, string name) where T : PEGPiece
         {
-            GameObject root = EngineLoop.CreatePrefab(type + " Peg");
+            GameObject root = EngineLoop.CreatePrefab(name);
             Fsm move = Graph(root, s.fsmNameMoveTowardsTarget);
             FsmVariables v = move.Variables;
             Run(move, s.fsmMoveTowardsTargetEvent, v.AddBool(s.fsmMoveTowardsTargetBoolIsAnimationRunning),
@@ -249,7 +230,7 @@ namespace Host
                 new FsmStateAction[] { new Wait { time = v.AddFloat(s.fsmDiscardHold) } },
                 new FsmStateAction[] { Flag(toPile, true), Move(v.AddVector3(s.fsmDiscardV3Target, Vector3.zero), v.AddFloat(s.fsmDiscardDiscard), s.goOutParameterName) },
                 new FsmStateAction[] { Flag(toPile, false), new Wait { time = v.AddFloat(s.fsmDiscardEaseToPosition) } });
-            Host.Build.Add<PEGPiece>(root, ("pieceType", type));
+            Host.Build.Add<T>(root, ("pieceType", type));
             return root;
         }
 

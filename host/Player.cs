@@ -169,7 +169,7 @@ namespace Host
                     case TMP_Text tmp when tmp.enabled:
                         string shown = tmp.text ?? string.Empty;
                         if (tmp.maxVisibleCharacters < shown.Length) { shown = shown.Substring(0, Math.Max(0, tmp.maxVisibleCharacters)); }
-                        text.Append(" text=\"").Append(shown).Append('"');
+                        text.Append(" text=\"").Append(shown).Append('"').Append(" color=").Append(Hex(tmp.color));
                         break;
                     case Text uiText when uiText.enabled: text.Append(" text=\"").Append(uiText.text).Append('"'); break;
                     case Button button: text.Append(button.interactable ? " [button]" : " [button, not interactable]"); break;
@@ -182,6 +182,7 @@ namespace Host
                     case InputField field: text.Append(" input=\"").Append(field.text).Append('"'); break;
                     case Image image when image.enabled: text.Append(" color=").Append(Hex(image.color)); break;
                     case SpriteRenderer sprite when sprite.enabled: text.Append(" color=").Append(Hex(sprite.color)); break;
+                    case Spine.Unity.SkeletonAnimation skeleton when skeleton.AnimationState.GetCurrent(0) != null: text.Append(" animation=").Append(skeleton.AnimationName); break;
                     case AudioSource audio when audio.isPlaying: text.Append(" playing=").Append(audio.clip != null ? audio.clip.name : "?"); break;
                     case Canvas canvas: text.Append(canvas.enabled ? " canvas=on" : " canvas=off"); break;
                     case Sakura.Core.DebugTools.FPSCounter fps: text.Append(fps.enabled ? " fps-counter=on" : " fps-counter=off"); break;
@@ -204,7 +205,8 @@ namespace Host
 
         /// <summary>
         /// Finds a live object by its path from the root, by the end of its path, or by a unique
-        /// name; active objects come before inactive ones of the same name.
+        /// name; active objects come before inactive ones of the same name, and then those not
+        /// under a switched-off canvas.
         /// </summary>
         public GameObject Find(string name, bool quiet = false)
         {
@@ -214,7 +216,13 @@ namespace Host
             Func<Transform, string> path = t => PathOf(t).Replace("(Clone)", string.Empty);
             List<Transform> found = all.Where(t => PathOf(t) == name || path(t) == name).ToList();
             if (found.Count == 0) { found = all.Where(t => PathOf(t).EndsWith("/" + name) || path(t).EndsWith("/" + name)).ToList(); }
-            if (found.Count > 1 && found.Count(t => t.gameObject.activeInHierarchy) == 1) { found = found.Where(t => t.gameObject.activeInHierarchy).ToList(); }
+            // Of several, the one a player can reach: the only active one, else the only one not under a switched-off canvas.
+            if (found.Count > 1)
+            {
+                List<Transform> reachable = found.Where(t => t.gameObject.activeInHierarchy).ToList();
+                if (reachable.Count > 1) { reachable = reachable.Where(t => !UnderDisabledCanvas(t)).ToList(); }
+                if (reachable.Count == 1) { found = reachable; }
+            }
             if (found.Count == 1) { return found[0].gameObject; }
             if (!quiet) { _out.WriteLine((found.Count == 0 ? "not found: " : "more than one: ") + name); }
             return null;

@@ -8,11 +8,13 @@ namespace Host
     {
         public const string Logo = "Logo";
         public const string Main = "Main";
+        public const string Demo = "Demo";
 
         public static void Register()
         {
             SceneManager.Register(Logo, LogoScene.Build);
             SceneManager.Register(Main, MainScene.Build);
+            SceneManager.Register(Demo, MainScene.BuildDemo);
         }
 
         /// <summary>A blank placeholder for missing art and sound.</summary>

@@ -93,9 +93,9 @@ public class BoardUnlockProgress : MonoBehaviour
         yield return Timing.WaitUntilDone(toWait);
         float elapsedTime = 0f;
         Color startLegendColor = _progressLegendGraphic.color;
-        Color transparentLegend = startLegendColor.GetColorWithNewAlpha((invert) ? 1 : 0);
+        Color transparentLegend = startLegendColor.GetColorWithNewAlpha((invert) ? 1f : 0f);
         Color startTextColor = _unlockProgress.thisTextMeshProUGUI.color;
-        Color transparentText = startTextColor.GetColorWithNewAlpha((invert) ? 1 : 0);
+        Color transparentText = startTextColor.GetColorWithNewAlpha((invert) ? 1f : 0f);
 
         // White is only a placeholder; it is never applied when there is no board image.
         Color startBoardColor = (_lockedBoardImage != null) ? _lockedBoardImage.color : Color.white;

@@ -91,6 +91,7 @@ public class ButtonLevelSwitch : SakuraButton
                 currentHole.currentPEGPiece.initialBoardHole = Singleton<GameManager>.Instance.loadedLevelBoard.FindHoleWithID(currentPiece.boardHoleID);
             }
         }
+        Singleton<GameManager>.Instance.loadedLevelBoard.UpdateTargetColorCount();
         #endregion
     }
     #endregion

@@ -35,20 +35,17 @@ public class DemoGameManager : GameManager
 
     protected override void OnLevelCleared()
     {
-        base.OnLevelCleared();
+        // Found before base.OnLevelCleared(), which already loads the next level and moves
+        // loadedLevel on to it.
         ILevel nextLevel = FindNextLevel();
+        base.OnLevelCleared();
 
         if (nextLevel == null)
         {
             // When the sequence is finished, the board is unloaded and the cleared scene is shown
             // instead of another level.
-            StartCoroutine(DemoEndSequence());
+            Timing.RunCoroutine(DemoEndSequence());
             return;
-        }
-        else
-        {
-            loadedLevel = FindNextLevel();
-            StartCoroutine(LoadLevelSequence(loadedLevel, Vector3.zero));
         }
     }
 
@@ -64,13 +61,13 @@ public class DemoGameManager : GameManager
         // The demo runs at 60 frames per second.
         Application.targetFrameRate = 60;
         loadedLevel = FindNextLevel();
-        StartCoroutine(StartDemo());
+        Timing.RunCoroutine(StartDemo());
     }
 
     private IEnumerator<float> StartDemo()
     {
         // The first level loads only after initialDemoWaitTime seconds.
         yield return Timing.WaitForSeconds(initialDemoWaitTime);
-        StartCoroutine(LoadLevelSequence(loadedLevel, Vector3.zero));
+        Timing.RunCoroutine(LoadLevelSequence(loadedLevel, Vector3.zero));
     }
 }

@@ -30,16 +30,13 @@ public class MobileBackButton : Singleton<MobileBackButton>
     }
 
     /// <summary>
-    /// Discards the newest action without running it, under the same gating as a real back press,
-    /// so it only pops while Escape is held.
+    /// Discards the newest action without running it. The on-screen back actions call it; when
+    /// Escape ran the action, it has already been popped.
     /// </summary>
     public void RemoveLastBackButtonFunctionality()
     {
-        if (Input.GetKey(KeyCode.Escape)
-            && !Singleton<MainCamera>.Instance.IsCameraMoving
-            && !Singleton<UIHelper>.Instance.areInteractablesLocked.LocalValue
-            && backButtonCurrentAction.Count >= 1
-            && _minWaitTimer <= 0f)
+        if (!Input.GetKey(KeyCode.Escape)
+            && backButtonCurrentAction.Count >= 1)
         {
             backButtonCurrentAction.Pop();
         }

@@ -1,4 +1,7 @@
+using System.Linq;
 using Host;
+using Sakura.Core;
+using Sakura.Core.Extras.Achievements;
 using Sakura.Core.Extras.Leaderboards;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -13,6 +16,67 @@ namespace Game.Tests
     /// </summary>
     public class ExtrasTests
     {
+        private const string SecretCode = "AMIALIEAMIEMILAIAIAMALIEIAMEMILAIAIAMME";
+
+        [Fact]
+        public void TheBroDuckFlagUnlocksTheAchievementOnThePlatformAndEachStartReportsItAgain()
+        {
+            var session = new Session();
+            session.Run("wait 0.5");
+            Assert.Empty(Local.ProgressReports);
+            int start = session.Output.Length;
+            // As GameManager.CheckIfLevelCleared sets it when the bro-duck level is cleared.
+            Build.Bool(MainScene.BroDuckFlagId).LocalValue = true;
+            Assert.Contains("Social: achievement CgkIbroduck_achievement reported 100", session.Output.Substring(start));
+            SakuraString date = AchievementManager.Instance.preLoadedAchievements[0].dateAchievementWasObtained;
+            Assert.NotEqual(string.Empty, date.LocalValue);
+            Assert.True(date.IsLocalValueFrozen);
+            SakuraVariableManager.Instance.SaveAllValues();
+
+            using (session = session.Restart())
+            {
+                Assert.Contains("Social: achievement CgkIbroduck_achievement reported 100", session.Run("wait 0.5"));
+                Assert.Single(Local.ProgressReports);
+            }
+        }
+
+        [Fact]
+        public void TheRatePromptFadesInAtNineteenLevelsClearedAndItsButtonsCloseItOrRate()
+        {
+            var session = new Session();
+            session.Run("wait 0.5");
+            Build.Bool("TutorialCleared").LocalValue = true;
+            Build.Int("LevelsCleared").LocalValue = 18;
+            SakuraVariableManager.Instance.SaveAllValues();
+            using (session = session.Restart())
+            {
+                session.Run("wait 2", "click Play Button", "wait 3", "click Board Triangle/Select", "wait 3", "click Board Triangle/Level Selection/Level 1", "wait 8");
+                session.Run(Levels.Generate(Board.BoardType.Triangle, 0).solution.SelectMany(m => new[] { "click Board Triangle/Hole " + m.from, "click Board Triangle/Hole " + m.to }).ToArray());
+                Assert.Equal(19, Build.Int("LevelsCleared").LocalValue);
+                Assert.Contains("Background (0, 0) color=#1A1A1AFF", session.Run("wait 13", "show Rate The Game(Clone)"));
+                Assert.Contains("not found", session.Run("click Exit Button", "wait 1.1", "show Rate The Game(Clone)"));
+                Assert.DoesNotContain("OpenURL", session.Output);
+
+                // Cleared again, the first level leaves the count at 19: the prompt comes back.
+                session.Run("wait 8", "click Previous Level", "wait 8", "click Board Triangle/Hole 10", "click Board Triangle/Hole 3", "wait 13");
+                Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.exampledev.sakura", session.Run("click Rate Button"));
+                Assert.Contains("not found", session.Run("wait 1.1", "show Rate The Game(Clone)"));
+            }
+        }
+
+        [Fact]
+        public void TheSecretCodeMovesTheCameraToTheSecretAreaAndAWrongLetterStartsOver()
+        {
+            using var session = new Session();
+            session.Run("wait 2");
+            string[] Letters(string code) => code.Select(letter => "click Letter " + letter).ToArray();
+            session.Run(Letters("AME" + SecretCode.Substring(0, SecretCode.Length - 1)));
+            Assert.DoesNotContain("Main Camera (0, -60)", session.Run("wait 1", "show Main Camera"));
+            session.Run(Letters("E"));
+            Assert.True(session.Player.Find("Letter E").GetComponent<Animator>().GetBool("Go Up"));
+            Assert.Contains("Main Camera (0, -60)", session.Run("wait 1", "show Main Camera"));
+        }
+
         [Fact]
         public void TheConsoleTogglesShowsTheLogsHelpsAndWalksItsHistory()
         {
