@@ -22,7 +22,8 @@ namespace Host
     /// The board shapes, drawn as rows of 'o' on a square grid or on a triangular grid. On a
     /// triangular grid each row is shifted half a hole from the next, so one character column is
     /// half a hole and the neighbours of a hole are two columns aside or one column aside in the
-    /// next row.
+    /// next row. The four daily boards have the holes DailyLevelManager counts on: Circle and
+    /// DoubleDiamond 17, Hexagon 22, Cross 32.
     /// </summary>
     public static class Boards
     {
@@ -35,9 +36,9 @@ namespace Host
             [Board.BoardType.Star] = (true, "   o|o o o o| o o o|o o o o|   o"),
             [Board.BoardType.Square] = (false, "oooo|oooo|oooo|oooo"),
             [Board.BoardType.DoubleDiamond] = (true, "  o   o| o o o o|o o o o o| o o o o|  o   o"),
-            [Board.BoardType.Circle] = (false, " ooo|ooooo|ooooo|ooooo| ooo"),
-            [Board.BoardType.Hexagon] = (true, "  o o o| o o o o|o o o o o| o o o o|  o o o"),
-            [Board.BoardType.Cross] = (false, "  ooo|  ooo|ooooooo|ooooooo|ooooooo|  ooo|  ooo"),
+            [Board.BoardType.Circle] = (true, " o o o|o o o o| o o o|o o o o| o o o"),
+            [Board.BoardType.Hexagon] = (true, " o o o o|o o o o o| o o o o|o o o o o| o o o o"),
+            [Board.BoardType.Cross] = (false, "   oo|   oo|  oooo|oooooooo|oooooooo|  oooo|   oo|   oo"),
             [Board.BoardType.Line] = (false, "ooooooo"),
         };
 

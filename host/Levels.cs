@@ -16,6 +16,12 @@ namespace Host
 
         public const Board.BoardType TutorialBoard = Board.BoardType.Line;
 
+        /// <summary>
+        /// The bro-duck level, the one of the Circle board's sequence that GameManager flags: it
+        /// can be cleared moving at most one red peg.
+        /// </summary>
+        public const int BroDuckIndex = 6;
+
         /// <summary>A level: its board type and its pegs.</summary>
         public static LevelSO Level(Board.BoardType board, IEnumerable<(int hole, Type type)> pegs)
         {
@@ -47,7 +53,8 @@ namespace Host
         /// (every fourth level a single peg of one colour); then up to 1 + index / 2 jumps are
         /// undone at random: a same-colour jump brings its jumped peg back, another-colour jump
         /// only moves the jumping peg back. The solution is cut where the game first sees the level
-        /// cleared, and a start that is cleared already is drawn again.
+        /// cleared, and a start that is cleared already (or a bro-duck level whose solution moves more
+        /// than one red peg) is drawn again.
         /// </summary>
         public static (List<(int hole, Type type)> pegs, List<(int from, int to)> solution) Generate(Board.BoardType board, int index)
         {
@@ -76,16 +83,18 @@ namespace Host
 
                 var start = pegs.OrderBy(p => p.Key).Select(p => (p.Key, p.Value)).ToList();
                 var solution = new List<(int from, int to)>();
+                int redMoves = 0;
                 bool onlyRed = !pegs.ContainsValue(Type.Blue), onlyBlue = !pegs.ContainsValue(Type.Red);
                 foreach (var jump in jumps)
                 {
                     if (Cleared(pegs, onlyRed, onlyBlue)) { break; }
                     if (pegs[jump.over] == pegs[jump.from]) { pegs.Remove(jump.over); }
+                    if (pegs[jump.from] == Type.Red) { redMoves++; }
                     pegs[jump.to] = pegs[jump.from];
                     pegs.Remove(jump.from);
                     solution.Add((jump.from, jump.to));
                 }
-                if (solution.Count > 0) { return (start, solution); }
+                if (solution.Count > 0 && (board != Board.BoardType.Circle || index != BroDuckIndex || redMoves <= 1)) { return (start, solution); }
             }
         }
 

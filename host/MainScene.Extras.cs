@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Sakura.Core;
 using Sakura.Core.DebugTools;
 using Sakura.Core.Extras.Achievements;
 using Sakura.Core.Extras.Leaderboards;
@@ -80,7 +79,7 @@ namespace Host
             Host.Build.Add<Canvas>(prefab);
             Image background = Host.Build.Add<Image>(PrefabChild("Background", prefab), ("m_Color", new Color(0.1f, 0.1f, 0.1f, 0f)));
             Button rate = PrefabButton("Rate Button", background.gameObject, "Rate the game");
-            Button exit = PrefabButton("Exit Button", background.gameObject, "Not now");
+            Button exit = PrefabButton("Exit Rate Button", background.gameObject, "Not now");
             RateTheGame rateTheGame = Host.Build.Add<RateTheGame>(prefab,
                 ("_rateTheGameBackground", background), ("_buttonRateGame", rate), ("_exitRateTheGameScreen", exit));
             rate.onClick.AddPersistentListener(platform, nameof(APlatform.AttemptToRateGame));

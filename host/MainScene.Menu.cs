@@ -131,7 +131,7 @@ namespace Host
             GameObject menu = Host.Build.Object("Board Menu", null, BoardSelectionAreaPosition);
             SakuraInt levelIndex = LoadedLevelIndex();
             MenuBoardSelection selection = Host.Build.Add<MenuBoardSelection>(menu,
-                ("settings", Host.Build.Asset<MenuBoardSelectionSO>("Board Menu Settings")), ("_selectedLevelIndex", levelIndex));
+                ("settings", Host.Build.Asset<MenuBoardSelectionSO>("Board Menu Settings", ("initialMovementTime", 1.5f))), ("_selectedLevelIndex", levelIndex));
 
             PEGPieceManagerSO pegs = PEGPieceManagerSettings();
             ObjectPools pools = _pools.GetComponent<ObjectPools>();
@@ -177,7 +177,7 @@ namespace Host
             CameraButton(back, _boardSelectionArea, BoardSelectionOrthographicSize);
             ButtonBackToBoardSelectionMenu backToMenu = Host.Build.Add<ButtonBackToBoardSelectionMenu>(back, ("isTopIcon", true));
             backButton.onClick.AddPersistentListener(backToMenu, nameof(ButtonBackToBoardSelectionMenu.GoBack));
-            // The settings buttons are in place; the settings menu they lead to is not part of this scene yet.
+            // The settings buttons (the one beside a chosen board and the menu's own); MainScene.Settings.cs wires them to the settings menu.
             GameObject toSettings = Host.Build.Object("Settings Button", menu.transform);
             Host.Build.Add<Button>(toSettings);
             GameObject legend = Host.Build.Object("Levels Cleared Legend", menu.transform);
@@ -209,6 +209,7 @@ namespace Host
             Host.Build.Add<AudioSource>(unlockManager);
             Host.Build.Add<BoardUnlockManager>(unlockManager, ("_boardsToUnlock", unlocks), ("_boardUnlockProgress", LockPrefab()),
                 ("_boardSelectionMenuPosition", _boardSelectionArea), ("_pegPieceAppearSE", Sound("Peg Appear")));
+            BuildBoardUnlockQuests(unlocks, information);
             Host.Build.Add<MobileBackButton>(Host.Build.Object("Mobile Back Button"));
             BuildParallax();
         }
@@ -268,6 +269,9 @@ namespace Host
             }
             GameObject lockSprite = Child("Lock", 0f), label = Child("Progress", 1f);
             Host.Build.Add<AudioSource>(lockSprite);
+            // The lock's clips: unlocking shakes it and opens it, locking closes it, each with its sound.
+            Host.Build.Add<Animator>(lockSprite).AddClip("Unlock", (0f, "Shake_Start"), (0.75f, "Unlocked_SE"));
+            Host.Build.Add<Animator>(lockSprite).AddClip("Lock", (0.75f, "Locked_SE"));
             LockSoundEffects sounds = Host.Build.Add<LockSoundEffects>(lockSprite, ("_lockedSE", Sound("Locked")), ("_unlockedSE", Sound("Unlocked")), ("_shakeSE", Sound("Shake")));
             Host.Build.Add<TextMeshProUGUI>(label);
             Host.Build.Add<BoardUnlockProgress>(prefab, ("_progressLegendGraphic", Host.Build.Add<Image>(Child("Legend", -1f))),

@@ -37,9 +37,9 @@ namespace Host
         public static TManager BuildPlay<TManager>(GameObject camera) where TManager : GameManager
         {
             Host.Build.Add<MainCamera>(camera);
-            SakuraInt animationSpeed = Host.Build.Int("AnimationSpeed", 3);
+            SakuraInt animationSpeed = SettingInt("AnimationSpeed", 3);
             PEGPieceManagerSO pegs = Host.Build.Asset<PEGPieceManagerSO>("PEG Piece Settings",
-                ("pegPieceSpeed", Host.Build.Int("PEGPieceSpeed", 3)), ("animationSpeed", animationSpeed), ("idleWaitTime", new RangedFloat(8f, 15f)));
+                ("pegPieceSpeed", SettingInt("PEGPieceSpeed", 3)), ("animationSpeed", animationSpeed), ("idleWaitTime", new RangedFloat(8f, 15f)));
             foreach (string sound in new[] { "idle", "clickDown", "clickUp", "clickUpLight", "slide" }) { Host.Build.Set(pegs, (sound, Sound(sound))); }
             foreach (PieceType type in new[] { PieceType.Red, PieceType.Blue })
             {
@@ -63,7 +63,7 @@ namespace Host
                 ("_levelsCleared", Host.Build.Int("LevelsCleared")),
                 ("_dailyLevelsCleared", Host.Build.Int("DailyLevelsCleared")),
                 ("_broDuckAchievementObtained", Host.Build.Bool("BroDuckAchievementObtained")),
-                ("_showHints", Host.Build.Bool("ShowHints", true)));
+                ("_showHints", SettingBool("ShowHints", true)));
             Host.Build.Add<PEGPieceManager>(managers, ("settings", pegs), ("clickDownAudioSource", managers.AddComponent<AudioSource>()),
                 ("clickUpAudioSource", managers.AddComponent<AudioSource>()), ("clickUpLightAudioSource", managers.AddComponent<AudioSource>()),
                 ("slideAudioSource", managers.AddComponent<AudioSource>()));
@@ -216,6 +216,14 @@ namespace Host
         private static GameObject PegPrefab<T>(PEGPieceManagerSO s, PieceType type, string name) where T : PEGPiece
         {
             GameObject root = EngineLoop.CreatePrefab(name);
+            PegGraphs(root, s);
+            Host.Build.Add<T>(root, ("pieceType", type));
+            return root;
+        }
+
+        /// <summary>The "Move Towards Target" and "Discard Piece" FSMs of a peg (or a settings preview peg).</summary>
+        private static void PegGraphs(GameObject root, PEGPieceManagerSO s)
+        {
             Fsm move = Graph(root, s.fsmNameMoveTowardsTarget);
             FsmVariables v = move.Variables;
             Run(move, s.fsmMoveTowardsTargetEvent, v.AddBool(s.fsmMoveTowardsTargetBoolIsAnimationRunning),
@@ -230,8 +238,6 @@ namespace Host
                 new FsmStateAction[] { new Wait { time = v.AddFloat(s.fsmDiscardHold) } },
                 new FsmStateAction[] { Flag(toPile, true), Move(v.AddVector3(s.fsmDiscardV3Target, Vector3.zero), v.AddFloat(s.fsmDiscardDiscard), s.goOutParameterName) },
                 new FsmStateAction[] { Flag(toPile, false), new Wait { time = v.AddFloat(s.fsmDiscardEaseToPosition) } });
-            Host.Build.Add<T>(root, ("pieceType", type));
-            return root;
         }
 
         private static GameObject OutlinePrefab(PieceType type)

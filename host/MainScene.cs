@@ -10,8 +10,10 @@ using Persistence = Sakura.Core.BaseSakuraVariableSO.EVariablePersistenceType;
 namespace Host
 {
     /// <summary>
-    /// The Main scene, the one the game plays in: the framework's managers, the settings area
-    /// with its audio and video controls, and the play part (MainScene.Play.cs).
+    /// The Main scene, the one the game plays in: the framework's managers, the play part
+    /// (MainScene.Play.cs), the title and menus (MainScene.Menu.cs), the extras
+    /// (MainScene.Extras.cs), the daily levels (MainScene.Daily.cs) and the settings menu
+    /// (MainScene.Settings.cs) with the audio and video controls built here.
     /// </summary>
     public static partial class MainScene
     {
@@ -27,9 +29,10 @@ namespace Host
             cameraComponent.orthographicSize = 5f;
 
             BuildFramework();
-            BuildSettingsArea();
             BuildExtras();
             BuildTutorial(BuildPlay<GameManager>(camera));
+            BuildDailyLevels();
+            BuildSettingsMenu();
             Host.Build.Finish();
         }
 
@@ -79,50 +82,48 @@ namespace Host
         }
 
         /// <summary>
-        /// The settings area: a volume text, slider and mute toggle for each channel, and the
-        /// resolution, fullscreen and vSync controls with their Apply button.
+        /// The settings menu's audio and video controls (MainScene.Settings.cs): a volume text,
+        /// slider and mute toggle for each channel on the audio canvas, and the resolution,
+        /// fullscreen and vSync controls with their Apply button on the visuals canvas.
         /// </summary>
-        private static void BuildSettingsArea()
+        private static void BuildSettingsArea(Transform audioCanvas, Transform visualsCanvas)
         {
-            GameObject area = Host.Build.Object("Settings Area");
-            Host.Build.Add<Canvas>(area);
-
             for (int i = 0; i < Channels.Length; i++)
             {
                 var type = (AudioSliderController.EAudioType)i;
-                GameObject text = Host.Build.Object(Channels[i] + " Volume Text", area.transform);
+                GameObject text = Host.Build.Object(Channels[i] + " Volume Text", audioCanvas);
                 Host.Build.Add<Text>(text);
                 VolumeText volumeText = Host.Build.Add<VolumeText>(text, ("audioType", type));
 
-                GameObject slider = Host.Build.Object(Channels[i] + " Volume", area.transform);
+                GameObject slider = Host.Build.Object(Channels[i] + " Volume", audioCanvas);
                 Slider sliderComponent = Host.Build.Add<Slider>(slider);
                 AudioSliderController sliderController = Host.Build.Add<AudioSliderController>(slider, ("audioType", type));
                 sliderComponent.onValueChanged.AddListener(sliderController.UpdateSettingsValue);
                 sliderComponent.onValueChanged.AddListener(value => volumeText.UpdateText());
 
-                GameObject mute = Host.Build.Object(Channels[i] + " Mute", area.transform);
+                GameObject mute = Host.Build.Object(Channels[i] + " Mute", audioCanvas);
                 Toggle toggle = Host.Build.Add<Toggle>(mute);
                 AudioToggleController toggleController = Host.Build.Add<AudioToggleController>(mute, ("audioType", (AudioToggleController.EAudioType)i));
                 toggle.onValueChanged.AddListener(toggleController.UpdateSettingsValue);
             }
 
-            GameObject resolution = Host.Build.Object("Resolution", area.transform);
+            GameObject resolution = Host.Build.Object("Resolution", visualsCanvas);
             Dropdown resolutionDropdown = Dropdown(resolution);
             ResolutionDropdownController resolutionController = Host.Build.Add<ResolutionDropdownController>(resolution);
             resolutionDropdown.onValueChanged.AddListener(resolutionController.UpdateSettingsValue);
 
-            GameObject fullscreen = Host.Build.Object("Fullscreen", area.transform);
+            GameObject fullscreen = Host.Build.Object("Fullscreen", visualsCanvas);
             Toggle fullscreenToggle = Host.Build.Add<Toggle>(fullscreen);
             FullscreenToggleController fullscreenController = Host.Build.Add<FullscreenToggleController>(fullscreen, ("resolutionsList", resolutionController));
             fullscreenToggle.onValueChanged.AddListener(fullscreenController.UpdateSettingsValue);
 
-            GameObject vSync = Host.Build.Object("VSync", area.transform);
+            GameObject vSync = Host.Build.Object("VSync", visualsCanvas);
             Dropdown vSyncDropdown = Dropdown(vSync);
             vSyncDropdown.AddOptions(new System.Collections.Generic.List<string> { "No vSync", "Every V Blank", "Every Second V Blank" });
             VSyncDropdownController vSyncController = Host.Build.Add<VSyncDropdownController>(vSync);
             vSyncDropdown.onValueChanged.AddListener(vSyncController.UpdateSettingsValue);
 
-            GameObject apply = Host.Build.Object("Apply", area.transform);
+            GameObject apply = Host.Build.Object("Apply", visualsCanvas);
             Button applyButton = Host.Build.Add<Button>(apply);
             VideoSettingsApplyButtonController applyController = Host.Build.Add<VideoSettingsApplyButtonController>(apply);
             applyButton.onClick.AddListener(applyController.ApplyChanges);

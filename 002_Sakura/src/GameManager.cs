@@ -194,15 +194,15 @@ public class GameManager : Singleton<GameManager> {
 
 	public void CheckIfLevelCleared(bool forceCompletion = false) {
 		if (loadedLevelBoard.IsBoardCleared || forceCompletion) {
-            MovementManager.Instance.ResetRequest();
-			levelCleared = true;
-			Timing.RunCoroutine(LevelClearedSequence(), GAME_MANAGER_ANIMATION);
-
             // The achievement needs the specific level flagged in LoadLevel and at most one red
-            // piece moved during it.
+            // piece moved during it (read before ResetRequest clears the red count).
             if (!_broDuckAchievementObtained.LocalValue && isBroDuckLevel && redPiecesMoved <= 1) {
                 _broDuckAchievementObtained.LocalValue = true;
             }
+
+            MovementManager.Instance.ResetRequest();
+			levelCleared = true;
+			Timing.RunCoroutine(LevelClearedSequence(), GAME_MANAGER_ANIMATION);
 
 			// Board progress has one character per level: 'X' is turned into 'O' when the level is
 			// cleared, so cleared-level counters rise only on a level's first clear.

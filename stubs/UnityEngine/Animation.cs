@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine's Animator (Unity engine): no clips are played; the parameters set on it
-// (bool, int, float, trigger) and the state asked for with Play are kept for the game to read back.
+// Stand-in for UnityEngine's Animator (Unity engine): no clips are drawn; the parameters set on it
+// (bool, int, float, trigger) and the state asked for with Play are kept for the game to read back,
+// and a trigger that leads to a clip (as the scene's controller has it) raises the clip's animation
+// events, each calling its function on the object's scripts at its time.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,6 +21,8 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, (AnimatorControllerParameterType type, float value)> values =
             new Dictionary<string, (AnimatorControllerParameterType, float)>();
+        /// <summary>The animation events of the clip each trigger leads to.</summary>
+        private readonly Dictionary<string, List<(float time, string function)>> clipEvents = new Dictionary<string, List<(float, string)>>();
 
         public float speed { get; set; } = 1f;
         /// <summary>The state last started with Play (or "" if none).</summary>
@@ -42,7 +46,21 @@ namespace UnityEngine
         public int GetInteger(string name) => (int)Get(name);
         public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
         public float GetFloat(string name) => Get(name);
-        public void SetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 1f);
+        /// <summary>Sets the trigger; one that leads to a clip is taken at once and the clip's events are raised at their times.</summary>
+        public void SetTrigger(string name)
+        {
+            Set(name, AnimatorControllerParameterType.Trigger, 1f);
+            if (!clipEvents.TryGetValue(name, out var events) || !isActiveAndEnabled) return;
+            // The transition takes the trigger and plays the clip, whose events call their functions.
+            Set(name, AnimatorControllerParameterType.Trigger, 0f);
+            CurrentState = name;
+            foreach ((float time, string function) in events)
+                foreach (MonoBehaviour script in gameObject.GetComponents<MonoBehaviour>())
+                    if (EngineLoop.FindMethod(script.GetType(), function) != null) script.Invoke(function, time);
+        }
+
+        /// <summary>Host-facing: the trigger leads to a clip with these animation events (as the controller asset would).</summary>
+        public void AddClip(string trigger, params (float time, string function)[] events) => clipEvents[trigger] = events.ToList();
         public void ResetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 0f);
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => CurrentState = stateName;

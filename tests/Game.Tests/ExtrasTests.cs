@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Host;
 using Sakura.Core;
@@ -6,6 +8,7 @@ using Sakura.Core.Extras.Leaderboards;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
+using PieceType = PEGPiece.PieceType;
 
 namespace Game.Tests
 {
@@ -17,6 +20,79 @@ namespace Game.Tests
     public class ExtrasTests
     {
         private const string SecretCode = "AMIALIEAMIEMILAIAIAMALIEIAMEMILAIAIAMME";
+
+        /// <summary>The taps that clear the first Triangle level.</summary>
+        private static readonly string[] ClearTriangleLevel1 = Levels.Generate(Board.BoardType.Triangle, 0).solution
+            .SelectMany(m => new[] { "click Board Triangle/Hole " + m.from, "click Board Triangle/Hole " + m.to }).ToArray();
+
+        /// <summary>
+        /// Jumps (at most six) that clear the level from its start, with a number of red moves that
+        /// the predicate accepts; null when there are none. A jump over another colour leaves the
+        /// jumped peg, as the game does, and the search stops where the game sees the level cleared.
+        /// </summary>
+        private static List<(int from, int to)> Clear(Board.BoardType board, IEnumerable<(int hole, PieceType type)> start, Func<int, bool> redMovesWanted)
+        {
+            var pegs = start.ToDictionary(p => p.hole, p => p.type);
+            bool onlyRed = !pegs.ContainsValue(PieceType.Blue), onlyBlue = !pegs.ContainsValue(PieceType.Red);
+            var moves = new List<(int from, int to)>();
+            bool Search(int redMoves)
+            {
+                int red = pegs.Values.Count(t => t == PieceType.Red), blue = pegs.Count - red;
+                if ((red == 1 && blue == 1) || (red == 1 && onlyRed) || (blue == 1 && onlyBlue)) { return moves.Count > 0 && redMovesWanted(redMoves); }
+                if (moves.Count == 6) { return false; }
+                foreach (var (from, over, to) in Boards.Of(board).Jumps.Where(j => pegs.ContainsKey(j.from) && pegs.ContainsKey(j.over) && !pegs.ContainsKey(j.to)).ToList())
+                {
+                    PieceType moved = pegs[from], jumped = pegs[over];
+                    pegs.Remove(from);
+                    pegs[to] = moved;
+                    if (jumped == moved) { pegs.Remove(over); }
+                    moves.Add((from, to));
+                    if (Search(redMoves + (moved == PieceType.Red ? 1 : 0))) { return true; }
+                    moves.RemoveAt(moves.Count - 1);
+                    pegs.Remove(to);
+                    pegs[over] = jumped;
+                    pegs[from] = moved;
+                }
+                return false;
+            }
+            return Search(0) ? moves : null;
+        }
+
+        /// <summary>
+        /// A start on the Circle board (unlocked, the tutorial cleared), its seventh level loaded
+        /// (index 6: the bro-duck level), then the jumps of a clear that moves red pegs as wanted.
+        /// </summary>
+        private static Session PlayTheBroDuckLevel(Func<int, bool> redMovesWanted)
+        {
+            var first = new Session();
+            first.Run("wait 0.5");
+            Build.Bool("TutorialCleared").LocalValue = true;
+            Build.Bool("CircleBoardUnlocked").LocalValue = true;
+            SakuraVariableManager.Instance.SaveAllValues();
+            List<(int from, int to)> jumps = Clear(Board.BoardType.Circle, Levels.Generate(Board.BoardType.Circle, 6).pegs, redMovesWanted);
+            Assert.True(jumps != null, "no clear of the Circle board's level 7 with such red moves");
+            Session session = first.Restart();
+            session.Run("wait 2", "click Play Button", "wait 3", "click Board Circle/Select", "wait 7", "click Board Circle/Level Selection/Level 7", "wait 8");
+            session.Run(jumps.SelectMany(j => new[] { "click Board Circle/Hole " + j.from, "click Board Circle/Hole " + j.to, "wait 1.5" }).ToArray());
+            Assert.Equal(1, Build.Int("LevelsCleared").LocalValue);
+            return session;
+        }
+
+        [Fact]
+        public void ClearingTheBroDuckLevelMovingAtMostOneRedPegUnlocksTheAchievementOnThePlatform()
+        {
+            using Session session = PlayTheBroDuckLevel(redMoves => redMoves <= 1);
+            Assert.Contains("Social: achievement CgkIbroduck_achievement reported 100", session.Output);
+            Assert.True(Build.Bool(MainScene.BroDuckFlagId).LocalValue);
+        }
+
+        [Fact]
+        public void ClearingTheBroDuckLevelMovingTwoRedPegsUnlocksNothing()
+        {
+            using Session session = PlayTheBroDuckLevel(redMoves => redMoves >= 2);
+            Assert.DoesNotContain("Social: achievement", session.Output);
+            Assert.False(Build.Bool(MainScene.BroDuckFlagId).LocalValue);
+        }
 
         [Fact]
         public void TheBroDuckFlagUnlocksTheAchievementOnThePlatformAndEachStartReportsItAgain()
@@ -35,7 +111,7 @@ namespace Game.Tests
 
             using (session = session.Restart())
             {
-                Assert.Contains("Social: achievement CgkIbroduck_achievement reported 100", session.Run("wait 0.5"));
+                Assert.Contains("Social: achievement CgkIbroduck_achievement reported 100", session.Output);
                 Assert.Single(Local.ProgressReports);
             }
         }
@@ -51,14 +127,16 @@ namespace Game.Tests
             using (session = session.Restart())
             {
                 session.Run("wait 2", "click Play Button", "wait 3", "click Board Triangle/Select", "wait 3", "click Board Triangle/Level Selection/Level 1", "wait 8");
-                session.Run(Levels.Generate(Board.BoardType.Triangle, 0).solution.SelectMany(m => new[] { "click Board Triangle/Hole " + m.from, "click Board Triangle/Hole " + m.to }).ToArray());
+                session.Run(ClearTriangleLevel1);
                 Assert.Equal(19, Build.Int("LevelsCleared").LocalValue);
-                Assert.Contains("Background (0, 0) color=#1A1A1AFF", session.Run("wait 13", "show Rate The Game(Clone)"));
-                Assert.Contains("not found", session.Run("click Exit Button", "wait 1.1", "show Rate The Game(Clone)"));
+                Assert.Contains("Background (0, 0) color=#1A1A1AFF", session.Run("wait 14", "show Rate The Game(Clone)"));
+                Assert.Contains("not found", session.Run("click Exit Rate Button", "wait 1.1", "show Rate The Game(Clone)"));
                 Assert.DoesNotContain("OpenURL", session.Output);
 
                 // Cleared again, the first level leaves the count at 19: the prompt comes back.
-                session.Run("wait 8", "click Previous Level", "wait 8", "click Board Triangle/Hole 10", "click Board Triangle/Hole 3", "wait 13");
+                session.Run("wait 8", "click Previous Level", "wait 8");
+                session.Run(ClearTriangleLevel1);
+                session.Run("wait 14");
                 Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.exampledev.sakura", session.Run("click Rate Button"));
                 Assert.Contains("not found", session.Run("wait 1.1", "show Rate The Game(Clone)"));
             }

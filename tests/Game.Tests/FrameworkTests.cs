@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The logo intro, first launch, saved progress and the audio and video settings (J1-J5).</summary>
+    /// <summary>The logo intro, first launch, saved progress and the audio and video settings in the settings menu (J1-J5).</summary>
     public class FrameworkTests
     {
         private static float MixerDecibels(string exposedName)
@@ -97,8 +97,8 @@ namespace Game.Tests
         [Fact]
         public void VolumeSliderAndMuteToggleChangeTheMixerAndAreSaved()
         {
-            var session = new Session();
-            session.Run("wait 0.5", "set Master Volume 0.5");
+            var session = SettingsTests.InSettingsMenu();
+            session.Run("set Master Volume 0.5");
             Assert.Equal(-6.0206f, MixerDecibels(AudioSettings.EXPOSED_MASTER_VOLUME_MIXER), 3);
             Assert.Contains("text=\"0.5\"", session.Run("show Master Volume Text"));
             session.Run("set BGM Mute on");
@@ -119,8 +119,7 @@ namespace Game.Tests
         [Fact]
         public void VideoSettingsApplyAndAreSaved()
         {
-            var session = new Session();
-            session.Run("wait 0.5");
+            var session = SettingsTests.InSettingsMenu();
             Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
             session.Run("set Fullscreen off", "set Resolution 1", "set VSync 0");
             Assert.Equal(1, QualitySettings.vSyncCount);
@@ -131,8 +130,8 @@ namespace Game.Tests
             using (session = session.Restart())
             {
                 string shown = session.Run("wait 0.5", "show Settings Area");
-                Assert.Contains("Resolution (0, 0) dropdown=1 \"1366 x 768\"", shown);
-                Assert.Contains("Fullscreen (0, 0) toggle=off", shown);
+                Assert.Contains("Resolution (8, 23) dropdown=1 \"1366 x 768\"", shown);
+                Assert.Contains("Fullscreen (8, 23) toggle=off", shown);
                 Assert.Equal((1366, 768, false), (Screen.width, Screen.height, Screen.fullScreen));
             }
         }

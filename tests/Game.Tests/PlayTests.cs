@@ -32,7 +32,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Outline(Clone)", session.Run("click Cancel", "show Object Pools"));
             session.Run("click Board Line/Hole 5", "wait 1");
             Assert.Equal("..RR...", Holes());
-            Host.Build.Bool("ShowHints").LocalValue = false;
+            Host.MainScene.SettingBool("ShowHints", true).LocalValue = false;
             Assert.DoesNotContain("Outline(Clone)", session.Run("click Board Line/Hole 3", "show Object Pools", "click Board Line/Hole 3"));
 
             session.Run(Jump(3, 5));

@@ -265,8 +265,8 @@ namespace Sakura.Core.Quests
                     {
                         case Condition.EConditionCategory.OpenGroup:
                             // Entering a group after a false AND chain ends the whole evaluation
-                            // as false.
-                            if (!arePreviousConditionsFulfilled)
+                            // as false; a group right after an Or may still make it true.
+                            if (!arePreviousConditionsFulfilled && _conditionList[i - 1]._conditionCategory != Condition.EConditionCategory.Or)
                                 return false;
                             break;
 
