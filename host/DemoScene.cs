@@ -17,12 +17,7 @@ namespace Host
 
         public static void BuildDemo()
         {
-            GameObject camera = Host.Build.Object("Main Camera");
-            camera.tag = "MainCamera";
-            Camera cameraComponent = Host.Build.Add<Camera>(camera);
-            cameraComponent.orthographic = true;
-            cameraComponent.orthographicSize = 5f;
-
+            GameObject camera = BuildCamera();
             BuildFramework();
             DemoGameManager manager = BuildPlay<DemoGameManager>(camera);
             BuildDemoBoardMenu();

@@ -22,18 +22,24 @@ namespace Host
 
         public static void Build()
         {
-            GameObject camera = Host.Build.Object("Main Camera");
-            camera.tag = "MainCamera";
-            Camera cameraComponent = Host.Build.Add<Camera>(camera);
-            cameraComponent.orthographic = true;
-            cameraComponent.orthographicSize = 5f;
-
+            GameObject camera = BuildCamera();
             BuildFramework();
             BuildExtras();
             BuildTutorial(BuildPlay<GameManager>(camera));
             BuildDailyLevels();
             BuildSettingsMenu();
             Host.Build.Finish();
+        }
+
+        /// <summary>The orthographic main camera.</summary>
+        private static GameObject BuildCamera()
+        {
+            GameObject camera = Host.Build.Object("Main Camera");
+            camera.tag = "MainCamera";
+            Camera cameraComponent = Host.Build.Add<Camera>(camera);
+            cameraComponent.orthographic = true;
+            cameraComponent.orthographicSize = 5f;
+            return camera;
         }
 
         /// <summary>The framework's managers; they live across scene loads.</summary>

@@ -12,23 +12,11 @@ namespace GooglePlayGames.BasicApi
     /// <summary>Client settings (kept, unused).</summary>
     public struct PlayGamesClientConfiguration
     {
-        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
-
-        public bool EnableSavedGames { get; private set; }
-
         public class Builder
         {
-            private bool _savedGames;
-
-            public Builder EnableSavedGames()
-            {
-                _savedGames = true;
-                return this;
-            }
-
             public PlayGamesClientConfiguration Build()
             {
-                return new PlayGamesClientConfiguration { EnableSavedGames = _savedGames };
+                return new PlayGamesClientConfiguration();
             }
         }
     }
@@ -60,11 +48,6 @@ namespace GooglePlayGames
         {
             Social.Active = Instance;
             return Instance;
-        }
-
-        public bool IsAuthenticated()
-        {
-            return localUser.authenticated;
         }
     }
 }

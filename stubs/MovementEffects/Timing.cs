@@ -16,16 +16,12 @@ namespace MovementEffects
     /// <summary>The update loop a coroutine runs in.</summary>
     public enum Segment
     {
-        Invalid = -1,
         Update,
         FixedUpdate,
         LateUpdate,
         SlowUpdate,
         RealtimeUpdate,
-        EditorUpdate,
-        EditorSlowUpdate,
-        EndOfFrame,
-        ManualTimeframe
+        EndOfFrame
     }
 
     /// <summary>Identifies one coroutine started with <see cref="Timing.RunCoroutine(IEnumerator{float})"/>.</summary>
@@ -36,18 +32,6 @@ namespace MovementEffects
         internal CoroutineHandle(int id)
         {
             Id = id;
-        }
-
-        /// <summary>True while the coroutine has not finished nor been killed.</summary>
-        public bool IsRunning
-        {
-            get { return Timing.IsRunning(this); }
-        }
-
-        /// <summary>True for a handle that was returned by RunCoroutine.</summary>
-        public bool IsValid
-        {
-            get { return Id != 0; }
         }
 
         public bool Equals(CoroutineHandle other) { return Id == other.Id; }
@@ -103,12 +87,6 @@ namespace MovementEffects
             }
         }
 
-        /// <summary>Seconds of local time counted by the runner (advanced by Time.deltaTime each frame).</summary>
-        public static float LocalTime
-        {
-            get { return (float)Instance._localTime; }
-        }
-
         /// <summary>Time since the previous tick of the segment now running.</summary>
         public static float DeltaTime
         {
@@ -140,13 +118,6 @@ namespace MovementEffects
                 timing._current.WaitingFor = otherCoroutine;
             }
             return float.NaN;
-        }
-
-        /// <summary>Starts <paramref name="newCoroutine"/> and pauses the calling coroutine until it is done.</summary>
-        public static float WaitUntilDone(IEnumerator<float> newCoroutine)
-        {
-            Segment segment = Instance._current != null ? Instance._current.Segment : Segment.Update;
-            return WaitUntilDone(RunCoroutine(newCoroutine, segment));
         }
 
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine)
@@ -185,12 +156,6 @@ namespace MovementEffects
             return _instance != null && _instance._byId.TryGetValue(handle.Id, out var r) && !r.Dead;
         }
 
-        /// <summary>Kills every coroutine. Returns how many were killed.</summary>
-        public static int KillCoroutines()
-        {
-            return _instance == null ? 0 : _instance.Kill(r => true);
-        }
-
         /// <summary>Kills the coroutine of <paramref name="handle"/>. Returns 1 if it was running.</summary>
         public static int KillCoroutines(CoroutineHandle handle)
         {
@@ -203,17 +168,6 @@ namespace MovementEffects
             return _instance == null || tag == null ? 0 : _instance.Kill(r => r.Tag == tag);
         }
 
-        /// <summary>Host-facing: kills every coroutine and drops the runner (for a fresh start after EngineLoop.Reset()).</summary>
-        public static void ResetAll()
-        {
-            if (_instance != null)
-            {
-                _instance.Kill(r => true);
-                _instance.Unhook();
-                Destroy(_instance.gameObject);
-            }
-            _instance = null;
-        }
         #endregion
 
         #region Runner

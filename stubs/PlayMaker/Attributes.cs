@@ -6,46 +6,15 @@ namespace HutongGames.PlayMaker
 {
     public enum ActionCategory
     {
-        Animation,
-        Animator,
-        Audio,
-        Color,
-        Debug,
-        GameObject,
-        Logic,
         Math,
-        StateMachine,
-        Time,
-        Transform,
-        Vector3
+        Time
     }
 
     public enum UIHint
     {
-        None,
-        TextArea,
-        Behaviour,
-        Script,
-        Method,
-        Coroutine,
         Variable,
-        Tag,
-        Layer,
-        Description,
-        Comment,
-        ScriptComponent,
         FsmFloat,
-        FsmInt,
-        FsmBool,
-        FsmString,
-        FsmVector2,
-        FsmVector3,
-        FsmGameObject,
-        FsmColor,
-        FsmEvent,
-        Animation,
-        AnimatorBool,
-        AnimatorFloat
+        FsmColor
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -63,13 +32,6 @@ namespace HutongGames.PlayMaker
         public TooltipAttribute(string text) { Text = text; }
     }
 
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class TitleAttribute : Attribute
-    {
-        public string Text { get; private set; }
-        public TitleAttribute(string text) { Text = text; }
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class UIHintAttribute : Attribute
     {
@@ -85,13 +47,5 @@ namespace HutongGames.PlayMaker
     {
         public Type[] Types { get; private set; }
         public CheckForComponentAttribute(params Type[] types) { Types = types; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HasFloatSliderAttribute : Attribute
-    {
-        public float MinValue { get; private set; }
-        public float MaxValue { get; private set; }
-        public HasFloatSliderAttribute(float minValue, float maxValue) { MinValue = minValue; MaxValue = maxValue; }
     }
 }

@@ -17,11 +17,6 @@ namespace HutongGames.PlayMaker
     {
         public string EventName { get; set; }
         public string ToState { get; set; }
-
-        public FsmEvent FsmEvent
-        {
-            get { return FsmEvent.GetFsmEvent(EventName); }
-        }
     }
 
     /// <summary>A state: its actions and its outgoing transitions.</summary>
@@ -42,17 +37,10 @@ namespace HutongGames.PlayMaker
     /// <summary>Base of every FSM action.</summary>
     public abstract class FsmStateAction
     {
-        public string Name { get; set; }
         public bool Enabled { get; set; } = true;
         public Fsm Fsm { get; internal set; }
         public FsmState State { get; internal set; }
         public bool Finished { get; private set; }
-
-        /// <summary>The GameObject that owns the FSM.</summary>
-        public GameObject Owner
-        {
-            get { return Fsm == null ? null : Fsm.GameObject; }
-        }
 
         /// <summary>Sets the defaults of the fields (as the editor does when the action is added). Not called at run time.</summary>
         public virtual void Reset() { }
@@ -72,9 +60,7 @@ namespace HutongGames.PlayMaker
             Finished = false;
         }
 
-        public void Log(string text) { Debug.Log(Describe(text)); }
         public void LogWarning(string text) { Debug.LogWarning(Describe(text)); }
-        public void LogError(string text) { Debug.LogError(Describe(text)); }
 
         private string Describe(string text)
         {
@@ -117,10 +103,6 @@ namespace HutongGames.PlayMaker
             get { return _owner == null ? null : _owner.gameObject; }
         }
 
-        public string ActiveStateName
-        {
-            get { return ActiveState == null ? string.Empty : ActiveState.Name; }
-        }
         #endregion
 
         #region Construction (host-facing)
@@ -151,14 +133,6 @@ namespace HutongGames.PlayMaker
             }
             var transition = new FsmTransition { EventName = eventName, ToState = to };
             state.Transitions.Add(transition);
-            return transition;
-        }
-
-        /// <summary>Adds a transition to <paramref name="to"/> taken on <paramref name="eventName"/> from any state.</summary>
-        public FsmTransition AddGlobalTransition(string eventName, string to)
-        {
-            var transition = new FsmTransition { EventName = eventName, ToState = to };
-            GlobalTransitions.Add(transition);
             return transition;
         }
 
@@ -276,11 +250,6 @@ namespace HutongGames.PlayMaker
             {
                 Event(fsmEvent.Name);
             }
-        }
-
-        public void SendEvent(string eventName)
-        {
-            Event(eventName);
         }
 
         /// <summary>Goes to state <paramref name="stateName"/> directly.</summary>

@@ -60,32 +60,16 @@ namespace HutongGames.PlayMaker
         public static implicit operator FsmFloat(float value) { return new FsmFloat { Value = value }; }
     }
 
-    public sealed class FsmInt : FsmVar<int>
-    {
-        public FsmInt() { }
-        public FsmInt(string name) { Name = name; }
-        public static implicit operator FsmInt(int value) { return new FsmInt { Value = value }; }
-    }
-
     public sealed class FsmString : FsmVar<string>
     {
         public FsmString() { Value = string.Empty; }
-        public FsmString(string name) : this() { Name = name; }
         public static implicit operator FsmString(string value) { return new FsmString { Value = value }; }
     }
 
     public sealed class FsmColor : FsmVar<Color>
     {
         public FsmColor() { }
-        public FsmColor(string name) { Name = name; }
         public static implicit operator FsmColor(Color value) { return new FsmColor { Value = value }; }
-    }
-
-    public sealed class FsmVector2 : FsmVar<Vector2>
-    {
-        public FsmVector2() { }
-        public FsmVector2(string name) { Name = name; }
-        public static implicit operator FsmVector2(Vector2 value) { return new FsmVector2 { Value = value }; }
     }
 
     public sealed class FsmVector3 : FsmVar<Vector3>
@@ -98,7 +82,6 @@ namespace HutongGames.PlayMaker
     public sealed class FsmGameObject : FsmVar<GameObject>
     {
         public FsmGameObject() { }
-        public FsmGameObject(string name) { Name = name; }
         public static implicit operator FsmGameObject(GameObject value) { return new FsmGameObject { Value = value }; }
     }
 
@@ -172,11 +155,7 @@ namespace HutongGames.PlayMaker
 
         public FsmBool AddBool(string name, bool value = false) { return Add(new FsmBool(name) { Value = value }); }
         public FsmFloat AddFloat(string name, float value = 0f) { return Add(new FsmFloat(name) { Value = value }); }
-        public FsmInt AddInt(string name, int value = 0) { return Add(new FsmInt(name) { Value = value }); }
-        public FsmString AddString(string name, string value = "") { return Add(new FsmString(name) { Value = value }); }
-        public FsmColor AddColor(string name, Color value) { return Add(new FsmColor(name) { Value = value }); }
         public FsmVector3 AddVector3(string name, Vector3 value) { return Add(new FsmVector3(name) { Value = value }); }
-        public FsmGameObject AddGameObject(string name, GameObject value = null) { return Add(new FsmGameObject(name) { Value = value }); }
 
         /// <summary>The variable called <paramref name="name"/>, or null.</summary>
         public NamedVariable FindVariable(string name)
@@ -186,11 +165,6 @@ namespace HutongGames.PlayMaker
 
         public FsmBool GetFsmBool(string name) { return FindVariable(name) as FsmBool; }
         public FsmFloat GetFsmFloat(string name) { return FindVariable(name) as FsmFloat; }
-        public FsmInt GetFsmInt(string name) { return FindVariable(name) as FsmInt; }
-        public FsmString GetFsmString(string name) { return FindVariable(name) as FsmString; }
-        public FsmColor GetFsmColor(string name) { return FindVariable(name) as FsmColor; }
-        public FsmVector2 GetFsmVector2(string name) { return FindVariable(name) as FsmVector2; }
         public FsmVector3 GetFsmVector3(string name) { return FindVariable(name) as FsmVector3; }
-        public FsmGameObject GetFsmGameObject(string name) { return FindVariable(name) as FsmGameObject; }
     }
 }

@@ -58,11 +58,6 @@ public class PlayMakerFSM : MonoBehaviour
         get { return Fsm.Variables; }
     }
 
-    public string ActiveStateName
-    {
-        get { return Fsm.ActiveStateName; }
-    }
-
     public void SendEvent(string eventName)
     {
         if (isActiveAndEnabled)

@@ -27,13 +27,6 @@ namespace Polenter.Serialization
         #endregion
 
         #region Public API
-        public void Serialize(object data, string filename)
-        {
-            using (var stream = new FileStream(filename, FileMode.Create))
-            {
-                Serialize(data, stream);
-            }
-        }
 
         /// <summary>Writes <paramref name="data"/> as XML (UTF-8, no byte order mark) to <paramref name="stream"/>, left open.</summary>
         public void Serialize(object data, Stream stream)
@@ -44,14 +37,6 @@ namespace Polenter.Serialization
                 writer.WriteStartDocument();
                 Write(writer, data, typeof(object), null, 0);
                 writer.WriteEndDocument();
-            }
-        }
-
-        public object Deserialize(string filename)
-        {
-            using (var stream = new FileStream(filename, FileMode.Open))
-            {
-                return Deserialize(stream);
             }
         }
 

@@ -138,7 +138,6 @@ namespace Rotorz.Extras.Collections
     [Serializable]
     public abstract class EditableEntry<T>
     {
-        public T value;
     }
 
     /// <summary>Names the EditableEntry type the inspector uses for a dictionary type (editor only).</summary>

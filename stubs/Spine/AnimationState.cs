@@ -107,11 +107,6 @@ namespace Spine
         public float TimeScale { get; set; } = 1f;
         public TrackEntry Next { get; internal set; }
 
-        public bool IsComplete
-        {
-            get { return CompleteRaised; }
-        }
-
         public event TrackEntryDelegate Start, End, Complete;
         public event TrackEntryEventDelegate Event;
 
@@ -140,11 +135,6 @@ namespace Spine
             _data = data;
         }
 
-        public IEnumerable<TrackEntry> Tracks
-        {
-            get { return _tracks.FindAll(t => t != null); }
-        }
-
         public TrackEntry GetCurrent(int trackIndex)
         {
             return trackIndex < _tracks.Count ? _tracks[trackIndex] : null;
@@ -162,34 +152,6 @@ namespace Spine
             _tracks[trackIndex] = entry;
             RaiseStart(entry);
             return entry;
-        }
-
-        /// <summary>Queues <paramref name="animationName"/> after the track's last entry (delay &lt;= 0: when it completes, plus delay).</summary>
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var last = GetCurrent(trackIndex);
-            if (last == null)
-            {
-                var first = SetAnimation(trackIndex, animationName, loop);
-                first.TrackTime = -Math.Max(0f, delay);
-                return first;
-            }
-            while (last.Next != null)
-            {
-                last = last.Next;
-            }
-            var entry = NewEntry(trackIndex, animationName, loop);
-            entry.Delay = delay <= 0f ? Math.Max(0f, last.Animation.Duration + delay) : delay;
-            last.Next = entry;
-            return entry;
-        }
-
-        public void ClearTracks()
-        {
-            for (int i = 0; i < _tracks.Count; i++)
-            {
-                ClearTrack(i);
-            }
         }
 
         public void ClearTrack(int trackIndex)

@@ -35,28 +35,11 @@ namespace TMPro
             }
         }
 
-        public bool richText
-        {
-            get => m_isRichText;
-            set => m_isRichText = value;
-        }
-
         /// <summary>How many characters are shown (from the start).</summary>
         public int maxVisibleCharacters
         {
             get => m_maxVisibleCharacters;
             set => m_maxVisibleCharacters = value;
-        }
-
-        public float alpha
-        {
-            get => color.a;
-            set
-            {
-                Color c = color;
-                c.a = value;
-                color = c;
-            }
         }
 
         public TMP_TextInfo textInfo

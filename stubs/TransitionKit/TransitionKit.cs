@@ -206,10 +206,7 @@ public class PixelateTransition : SceneTransition
 {
     public enum PixelateFinalScaleEffect
     {
-        ToPoint,
-        Zoom,
-        Horizontal,
-        Vertical
+        ToPoint
     }
 
     public float pixellateMin = 1f;

@@ -9,13 +9,6 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
-    /// <summary>A parameter of an animator controller.</summary>
-    public class AnimatorControllerParameter
-    {
-        public string name { get; set; }
-        public AnimatorControllerParameterType type { get; set; }
-    }
-
     /// <summary>Keeps parameters by name; setting an unknown parameter adds it.</summary>
     public sealed class Animator : Behaviour
     {
@@ -24,28 +17,14 @@ namespace UnityEngine
         /// <summary>The animation events of the clip each trigger leads to.</summary>
         private readonly Dictionary<string, List<(float time, string function)>> clipEvents = new Dictionary<string, List<(float, string)>>();
 
-        public float speed { get; set; } = 1f;
         /// <summary>The state last started with Play (or "" if none).</summary>
         public string CurrentState { get; private set; } = "";
-
-        public AnimatorControllerParameter[] parameters => values.Select(p => new AnimatorControllerParameter
-        {
-            name = p.Key, type = p.Value.type
-        }).ToArray();
-
-        /// <summary>Host-facing: declares a parameter of the controller (as the controller asset would).</summary>
-        public void AddParameter(string name, AnimatorControllerParameterType type, float defaultValue = 0f) =>
-            values[name] = (type, defaultValue);
 
         private void Set(string name, AnimatorControllerParameterType type, float value) => values[name] = (type, value);
         private float Get(string name) => values.TryGetValue(name, out var v) ? v.value : 0f;
 
         public void SetBool(string name, bool value) => Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
         public bool GetBool(string name) => Get(name) != 0f;
-        public void SetInteger(string name, int value) => Set(name, AnimatorControllerParameterType.Int, value);
-        public int GetInteger(string name) => (int)Get(name);
-        public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
-        public float GetFloat(string name) => Get(name);
         /// <summary>Sets the trigger; one that leads to a clip is taken at once and the clip's events are raised at their times.</summary>
         public void SetTrigger(string name)
         {
@@ -62,7 +41,5 @@ namespace UnityEngine
         /// <summary>Host-facing: the trigger leads to a clip with these animation events (as the controller asset would).</summary>
         public void AddClip(string trigger, params (float time, string function)[] events) => clipEvents[trigger] = events.ToList();
         public void ResetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 0f);
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => CurrentState = stateName;
     }
 }

@@ -9,8 +9,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
-
     /// <summary>The running program.</summary>
     public static class Application
     {
@@ -27,11 +25,6 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
 
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string version { get; set; } = "1.0";
 
         /// <summary>PERSISTENT_DATA_PATH, else ~/.local/share/peg-sakura; created if missing.</summary>
         public static string persistentDataPath
@@ -92,25 +85,19 @@ namespace UnityEngine
             }
         }
 
-        private static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("=", "\\e");
         private static string Unescape(string s) => s.Replace("\\e", "=").Replace("\\n", "\n").Replace("\\\\", "\\");
 
-        public static void SetInt(string key, int value) => Values[key] = "i:" + value.ToString(CultureInfo.InvariantCulture);
-        public static void SetFloat(string key, float value) => Values[key] = "f:" + value.ToString("R", CultureInfo.InvariantCulture);
-        public static void SetString(string key, string value) => Values[key] = "s:" + value;
+        private static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("=", "\\e");
 
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Values.TryGetValue(key, out string v) && v.StartsWith("i:") ? int.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
+        /// <summary>Sets the value and writes the prefs file (Unity writes it at the latest on quit).</summary>
+        public static void SetFloat(string key, float value)
+        {
+            Values[key] = "f:" + value.ToString("R", CultureInfo.InvariantCulture);
+            File.WriteAllLines(FilePath, values.Select(p => Escape(p.Key) + "=" + Escape(p.Value)));
+        }
+
         public static float GetFloat(string key, float defaultValue = 0f) =>
             Values.TryGetValue(key, out string v) && v.StartsWith("f:") ? float.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
-        public static string GetString(string key, string defaultValue = "") =>
-            Values.TryGetValue(key, out string v) && v.StartsWith("s:") ? v.Substring(2) : defaultValue;
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-
-        public static void Save() =>
-            File.WriteAllLines(FilePath, Values.Select(p => Escape(p.Key) + "=" + Escape(p.Value)));
     }
 
     /// <summary>A screen size and refresh rate.</summary>

@@ -21,15 +21,14 @@ namespace UnityEngine
     /// <summary>A sound player: Play/Stop/Pause change its state; nothing is heard.</summary>
     public sealed class AudioSource : Behaviour
     {
-        private bool playing, paused;
-        private float startedAt, pausedAt;
+        private bool playing;
+        private float startedAt;
 
         public AudioClip clip { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public int priority { get; set; } = 128;
         public float panStereo { get; set; }
@@ -38,18 +37,16 @@ namespace UnityEngine
         public bool bypassEffects { get; set; }
         public bool bypassListenerEffects { get; set; }
         public bool bypassReverbZones { get; set; }
-        /// <summary>Clips started with PlayOneShot, most recent last (for inspection).</summary>
-        public List<AudioClip> OneShots { get; } = new List<AudioClip>();
 
         /// <summary>Seconds into the clip.</summary>
-        public float time => playing ? ((paused ? pausedAt : Time.unscaledTime) - startedAt) * System.Math.Abs(pitch) : 0f;
+        public float time => playing ? (Time.unscaledTime - startedAt) * System.Math.Abs(pitch) : 0f;
 
         /// <summary>True from Play until Stop, or until a non-looping clip's length has passed (at least one frame).</summary>
         public bool isPlaying
         {
             get
             {
-                if (!playing || paused) return false;
+                if (!playing) return false;
                 if (loop || clip == null) return true;
                 float elapsed = time;
                 return elapsed <= 0f || elapsed < clip.length;
@@ -59,45 +56,13 @@ namespace UnityEngine
         public void Play()
         {
             playing = true;
-            paused = false;
             startedAt = Time.unscaledTime;
         }
-
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            startedAt += delay;
-        }
-
-        public void Stop() => playing = paused = false;
-
-        public void Pause()
-        {
-            if (!playing || paused) return;
-            paused = true;
-            pausedAt = Time.unscaledTime;
-        }
-
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            startedAt += Time.unscaledTime - pausedAt;
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) => OneShots.Add(oneShot);
 
         private void Awake()
         {
             if (playOnAwake && clip != null) Play();
         }
-    }
-
-    /// <summary>The ears of the scene; the global volume and pause are kept.</summary>
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }
 
@@ -115,12 +80,10 @@ namespace UnityEngine.Audio
         }
 
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => values.Remove(name);
     }
 
     /// <summary>A group of a mixer that sources send their output to.</summary>
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer { get; set; }
     }
 }

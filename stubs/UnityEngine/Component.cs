@@ -16,19 +16,13 @@ namespace UnityEngine
 
         public GameObject gameObject => owner;
         public Transform transform => owner?.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
 
         /// <summary>Enabled as far as this component itself is concerned (Behaviours can be switched off).</summary>
         internal virtual bool EnabledSelf => true;
 
         public bool CompareTag(string t) => owner.CompareTag(t);
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public Component[] GetComponents(Type type) => owner.GetComponents(type);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => owner.GetComponentInChildren(type, includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
     }
 
     /// <summary>A component that can be enabled and disabled (OnEnable/OnDisable follow).</summary>

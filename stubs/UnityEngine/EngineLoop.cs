@@ -39,18 +39,6 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>A ScriptableObject as Unity loads an asset: <paramref name="setFields"/> fills it first, then
-        /// OnAfterDeserialize (if it has it), Awake and OnEnable run.</summary>
-        public static T LoadAsset<T>(string name, Action<T> setFields) where T : ScriptableObject
-        {
-            var asset = (T)ScriptableObject.CreateRaw(typeof(T));
-            asset.name = name;
-            setFields?.Invoke(asset);
-            (asset as ISerializationCallbackReceiver)?.OnAfterDeserialize();
-            WakeAsset(asset);
-            return asset;
-        }
-
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {
@@ -289,10 +277,8 @@ namespace UnityEngine
         private static double scaledTime, unscaled;
         private static float scale = 1f;
 
-        public static float time => (float)scaledTime;
         public static double timeAsDouble => scaledTime;
         public static float unscaledTime => (float)unscaled;
-        public static float realtimeSinceStartup => (float)unscaled;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }

@@ -38,10 +38,8 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf => active;
         public bool activeInHierarchy => ActiveInTree && !transformComponent.root.gameObject.isAsset;
-        public SceneManagement.Scene scene => new SceneManagement.Scene(transformComponent.root.gameObject.sceneHandle);
 
         /// <summary>Active itself and all its parents (prefab assets included).</summary>
         internal bool ActiveInTree =>
@@ -91,13 +89,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => Alive(c) && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => Alive(c) && c is T).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(c => Alive(c) && type.IsInstanceOfType(c)).ToArray();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
-            Descendants(includeInactive).SelectMany(g => g.GetComponents(type)).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Descendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
 
         /// <summary>This object and its descendants, depth first (inactive ones only if asked).</summary>
         internal IEnumerable<GameObject> Descendants(bool includeInactive)
@@ -112,27 +103,6 @@ namespace UnityEngine
         #endregion
 
         #region Find
-
-        /// <summary>An active object by name, or by path ("Parent/Child") from a root.</summary>
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                foreach (GameObject root in EngineLoop.RootObjects().Where(r => r.activeInHierarchy && r.name == path.Substring(0, slash)))
-                {
-                    Transform t = root.transform.Find(path.Substring(slash + 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return EngineLoop.Objects.FirstOrDefault(g => Alive(g) && g.activeInHierarchy && g.name == name);
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            EngineLoop.Objects.Where(g => Alive(g) && g.activeInHierarchy && g.tag == tag).ToArray();
 
         #endregion
     }

@@ -22,7 +22,7 @@ namespace UnityEngine
         public static void DrawWireMesh(Mesh mesh, Vector3 position = default, Quaternion rotation = default, Vector3 scale = default) { }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter }
 
     /// <summary>Immediate-mode GUI: nothing is drawn.</summary>
     public static class GUI

@@ -5,15 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended }
 
     /// <summary>One finger on the screen.</summary>
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -89,10 +87,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButtonDown(int button) => mouseDown[button];
         public static bool GetMouseButton(int button) => mouseHeld[button];
-        public static bool GetMouseButtonUp(int button) => mouseUp[button];
 
         /// <summary>"Fire1" is the left mouse button; "Cancel" is Escape; "Submit" is Return.</summary>
         public static bool GetButtonDown(string buttonName) => buttonName switch

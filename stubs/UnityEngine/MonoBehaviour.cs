@@ -45,11 +45,6 @@ namespace UnityEngine
             if (routine != null) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.Owner == (object)this && c.Root == routine).ToList()) co.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines.Where(c => c.Owner == (object)this).ToList()) co.Stop();
@@ -88,7 +83,6 @@ namespace UnityEngine
 
         public void CancelInvoke() => invocations.RemoveAll(i => i.Owner == (object)this);
         public void CancelInvoke(string methodName) => invocations.RemoveAll(i => i.Owner == (object)this && i.Method == methodName);
-        public bool IsInvoking() => invocations.Any(i => i.Owner == (object)this);
         public bool IsInvoking(string methodName) => invocations.Any(i => i.Owner == (object)this && i.Method == methodName);
 
         internal static void TickInvokes()

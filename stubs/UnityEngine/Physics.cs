@@ -5,9 +5,6 @@ namespace UnityEngine
     /// <summary>The result of a ray cast (kept as values; nothing casts rays here).</summary>
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
     }
 }
 

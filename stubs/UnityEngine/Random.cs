@@ -17,14 +17,5 @@ namespace UnityEngine
 
         /// <summary>A float in [0, 1].</summary>
         public static float value => (float)(rng.Next(0, int.MaxValue) / (double)(int.MaxValue - 1));
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
-            }
-        }
     }
 }

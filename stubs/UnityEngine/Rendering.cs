@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; } = true;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main =>
             Object.FindObjectsOfType<Camera>().Where(c => c.enabled).OrderBy(c => c.CompareTag("MainCamera") ? 0 : 1).FirstOrDefault();
@@ -37,31 +35,9 @@ namespace UnityEngine
     /// <summary>Base of the renderers: visibility, material and sorting.</summary>
     public class Renderer : Component
     {
-        private Material sharedMat;
-        private bool materialInstanced;
-
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-
-        public Material sharedMaterial
-        {
-            get => sharedMat;
-            set { sharedMat = value; materialInstanced = false; }
-        }
-
-        /// <summary>This renderer's own copy of the material (made on first use, as Unity does).</summary>
-        public Material material
-        {
-            get
-            {
-                if (!materialInstanced && sharedMat != null) { sharedMat = new Material(sharedMat); materialInstanced = true; }
-                return sharedMat;
-            }
-            set => sharedMaterial = value;
-        }
-
     }
 
     /// <summary>Shows a sprite tinted by a colour.</summary>
@@ -79,11 +55,6 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh
-        {
-            get => sharedMesh ?? (sharedMesh = new Mesh());
-            set => sharedMesh = value;
-        }
     }
 
     /// <summary>Geometry: vertices, triangles, uvs, normals, bounds.</summary>
@@ -102,47 +73,16 @@ namespace UnityEngine
             foreach (Vector3 v in vertices) b.Encapsulate(v);
             bounds = b;
         }
-
-        /// <summary>Vertex normals: the normalized sum of the face normals around each vertex.</summary>
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-                Vector3 face = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-                n[a] += face; n[b] += face; n[c] += face;
-            }
-            normals = n.Select(v => v.normalized).ToArray();
-        }
     }
 
     /// <summary>A shader, known by name.</summary>
     public sealed class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     /// <summary>A material: a shader and named colours/floats/textures.</summary>
     public class Material : Object
     {
-        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-
-        public Shader shader { get; set; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            foreach (var p in source.properties) properties[p.Key] = p.Value;
-        }
-
-        public void SetColor(string n, Color v) => properties[n] = v;
-        public Color GetColor(string n) => properties.TryGetValue(n, out object v) ? (Color)v : Color.white;
-        public void SetFloat(string n, float v) => properties[n] = v;
-        public float GetFloat(string n) => properties.TryGetValue(n, out object v) ? (float)v : 0f;
     }
 
     /// <summary>An image with a size in pixels.</summary>
@@ -161,7 +101,6 @@ namespace UnityEngine
     /// <summary>A part of a texture shown in world units (pixelsPerUnit pixels per unit).</summary>
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
@@ -176,10 +115,5 @@ namespace UnityEngine
                 return new Bounds(center, size);
             }
         }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite
-        {
-            texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit
-        };
     }
 }

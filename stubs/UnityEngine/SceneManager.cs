@@ -16,17 +16,6 @@ namespace UnityEngine.SceneManagement
         internal readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
 
-        private SceneManager.SceneData Data => SceneManager.DataOf(handle);
-        public string name => Data?.Name ?? "";
-        public string path => Data == null ? "" : "Assets/Scenes/" + Data.Name + ".unity";
-        public int buildIndex => Data?.BuildIndex ?? -1;
-        public bool isLoaded => Data != null && Data.Loaded;
-        public bool IsValid() => Data != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return EngineLoop.RootObjects().Where(g => g.sceneHandle == h).ToArray();
-        }
         public bool Equals(Scene o) => handle == o.handle;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -64,12 +53,8 @@ namespace UnityEngine.SceneManagement
             registered.Add((sceneName, build));
         }
 
-        internal static SceneData DataOf(int handle) => scenes.TryGetValue(handle, out SceneData d) ? d : null;
-
         /// <summary>The scene new root objects belong to: the one being built, else the active one.</summary>
         internal static int HandleForNewObjects => buildingHandle != 0 ? buildingHandle : activeHandle;
-
-        public static Scene GetActiveScene() => new Scene(activeHandle);
 
         /// <summary>Loads the scene at the start of the next frame.</summary>
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)

@@ -127,10 +127,6 @@ namespace UnityEngine.Events
         /// <summary>The types of the arguments this event passes.</summary>
         protected abstract Type[] ArgumentTypes { get; }
 
-        public int GetPersistentEventCount() => Persistent.Count;
-        public UnityEngine.Object GetPersistentTarget(int index) => Persistent[index].target;
-        public string GetPersistentMethodName(int index) => Persistent[index].methodName;
-
         /// <summary>
         /// Host-facing (scene data): calls the public method <paramref name="methodName"/> of
         /// <paramref name="target"/> with this event's arguments, or with none if it takes none.
@@ -138,25 +134,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(UnityEngine.Object target, string methodName)
         {
             AddPersistent(new PersistentCall { target = target, methodName = methodName });
-        }
-
-        /// <summary>
-        /// Host-facing (scene data): calls the one-parameter public method <paramref name="methodName"/>
-        /// of <paramref name="target"/> with the fixed <paramref name="argument"/> (an Object, a
-        /// number, a bool, a string or an enum value).
-        /// </summary>
-        public void AddPersistentListener(UnityEngine.Object target, string methodName, object argument)
-        {
-            var call = new PersistentCall { target = target, methodName = methodName, hasArgument = true };
-            if (argument is UnityEngine.Object o)
-            {
-                call.objectArgument = o;
-            }
-            else if (argument != null)
-            {
-                call.valueArgument = Convert.ToString(argument, CultureInfo.InvariantCulture);
-            }
-            AddPersistent(call);
         }
 
         private void AddPersistent(PersistentCall call)
@@ -169,9 +146,6 @@ namespace UnityEngine.Events
             Persistent.Add(call);
         }
 
-        /// <summary>Removes the runtime listeners (not the persistent ones), as Unity does.</summary>
-        public void RemoveAllListeners() => Runtime.Clear();
-
         protected void AddCall(Delegate call)
         {
             if (call != null)
@@ -179,8 +153,6 @@ namespace UnityEngine.Events
                 Runtime.Add(call);
             }
         }
-
-        protected void RemoveCall(Delegate call) => Runtime.RemoveAll(c => c.Equals(call));
 
         /// <summary>Runs the persistent calls and returns the runtime listeners to call next.</summary>
         protected Delegate[] InvokePersistent(object[] args)
@@ -201,7 +173,6 @@ namespace UnityEngine.Events
         private static readonly Type[] Args = new Type[0];
         protected override Type[] ArgumentTypes => Args;
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -219,31 +190,12 @@ namespace UnityEngine.Events
         private static readonly Type[] Args = { typeof(T0) };
         protected override Type[] ArgumentTypes => Args;
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in InvokePersistent(new object[] { arg0 }))
             {
                 ((UnityAction<T0>)d)(arg0);
-            }
-        }
-    }
-
-    /// <summary>An event with two arguments.</summary>
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        private static readonly Type[] Args = { typeof(T0), typeof(T1) };
-        protected override Type[] ArgumentTypes => Args;
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate d in InvokePersistent(new object[] { arg0, arg1 }))
-            {
-                ((UnityAction<T0, T1>)d)(arg0, arg1);
             }
         }
     }

@@ -202,24 +202,9 @@ namespace UnityEngine
             Active.ReportProgress(achievementID, progress, callback);
         }
 
-        public static void ReportScore(long score, string board, Action<bool> callback)
-        {
-            Active.ReportScore(score, board, callback);
-        }
-
-        public static void LoadAchievements(Action<IAchievement[]> callback)
-        {
-            Active.LoadAchievements(callback);
-        }
-
         public static void ShowAchievementsUI()
         {
             Active.ShowAchievementsUI();
-        }
-
-        public static void ShowLeaderboardUI()
-        {
-            Active.ShowLeaderboardUI();
         }
     }
 }

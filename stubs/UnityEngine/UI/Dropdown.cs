@@ -14,15 +14,11 @@ namespace UnityEngine.UI
         public class OptionData
         {
             [SerializeField] private string m_Text;
-            [SerializeField] private Sprite m_Image;
 
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
-            public OptionData(Sprite image) { m_Image = image; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
 
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
         }
 
         /// <summary>The event raised with the new index.</summary>
@@ -65,8 +61,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public void SetValueWithoutNotify(int input) => Set(input, false);
-
         public void RefreshShownValue()
         {
             if (m_CaptionText != null)
@@ -74,12 +68,6 @@ namespace UnityEngine.UI
                 int count = options.Count;
                 m_CaptionText.text = count == 0 ? "" : options[m_Value < 0 ? 0 : m_Value >= count ? count - 1 : m_Value].text ?? "";
             }
-        }
-
-        public void AddOptions(List<OptionData> toAdd)
-        {
-            options.AddRange(toAdd);
-            RefreshShownValue();
         }
 
         public void AddOptions(List<string> toAdd)

@@ -61,12 +61,6 @@ namespace UnityEngine.UI
         /// <summary>True after ActivateInputField while active and interactable.</summary>
         public bool isFocused { get; private set; }
 
-        public int caretPosition
-        {
-            get => _caret;
-            set => _caret = value < 0 ? 0 : value > text.Length ? text.Length : value;
-        }
-
         public void MoveTextEnd(bool shift) => _caret = text.Length;
 
         public void ActivateInputField()
@@ -76,8 +70,6 @@ namespace UnityEngine.UI
                 isFocused = true;
             }
         }
-
-        public void DeactivateInputField() => isFocused = false;
 
         public override void Select() => ActivateInputField();
     }

@@ -14,9 +14,11 @@ namespace UnityEngine.UI
         {
         }
 
+#pragma warning disable CS0649 // the range is scene data
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private bool m_WholeNumbers;
+#pragma warning restore CS0649
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
@@ -26,33 +28,12 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        /// <summary>Changing a bound clamps the value again (which may raise onValueChanged).</summary>
-        public float minValue
-        {
-            get => m_MinValue;
-            set { m_MinValue = value; Set(m_Value, true); }
-        }
-
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set { m_MaxValue = value; Set(m_Value, true); }
-        }
-
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
         /// <summary>Clamped to the bounds (and rounded when wholeNumbers); a change raises onValueChanged.</summary>
         public float value
         {
             get => m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value;
             set => Set(value, true);
         }
-
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float input, bool notify)
         {

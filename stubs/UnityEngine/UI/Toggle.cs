@@ -41,17 +41,6 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
-        /// <summary>Host-facing: a player's tap flips isOn when active and interactable; returns whether it did.</summary>
-        public bool Press()
-        {
-            if (!CanBePressed)
-            {
-                return false;
-            }
-            isOn = !isOn;
-            return true;
-        }
-
         private void OnEnable() => SetToggleGroup(m_Group, false);
 
         private void OnDisable() => SetToggleGroup(null, false);
