@@ -142,8 +142,8 @@ public abstract class APooledObject : CustomMonoBehaviour, IPooledObject
                 case SceneLoadedAction.EOnSceneChangeAction.Disable:
                     gameObject.SetActive(false);
 
-                    // Object was spawned via pool.
-                    if (gameObject.transform.parent != Pool.PoolTransform)
+                    // Object was spawned via pool; one with no pool is only disabled.
+                    if (Pool != null && gameObject.transform.parent != Pool.PoolTransform)
                     {
                         Despawn();
                     }
@@ -180,7 +180,7 @@ public abstract class APooledObject : CustomMonoBehaviour, IPooledObject
                         case SceneLoadedAction.EOnSceneChangeAction.Disable:
                             gameObject.SetActive(false);
 
-                            if (gameObject.transform.parent != Pool.PoolTransform)
+                            if (Pool != null && gameObject.transform.parent != Pool.PoolTransform)
                             {
                                 Despawn();
                             }
@@ -209,7 +209,7 @@ public abstract class APooledObject : CustomMonoBehaviour, IPooledObject
                     case SceneLoadedAction.EOnSceneChangeAction.Disable:
                         gameObject.SetActive(false);
 
-                        if (gameObject.transform.parent != Pool.PoolTransform)
+                        if (Pool != null && gameObject.transform.parent != Pool.PoolTransform)
                         {
                             Despawn();
                         }

@@ -29,8 +29,8 @@ public class LogoAnimationSequence : MonoBehaviour
     private float _initialWindVolume;
     private AsyncOperation _sceneToLoad;
     /// <summary>
-    /// Tag on the sequence steps that a skip kills; the fades carry no tag, so a kill leaves them
-    /// running.
+    /// Tag on the sequence steps that a skip kills, the fade-in among them; the fade-out carries
+    /// no tag, so a kill leaves it running.
     /// </summary>
     private const string SEQUENCE = "SEQUENCE_ANIMATION";
 
@@ -82,7 +82,7 @@ public class LogoAnimationSequence : MonoBehaviour
         // Starts loading the next scene early; the false argument is passed through to
         // SakuraSceneManager unchanged.
         _sceneToLoad = SakuraSceneManager.LoadSceneAsync(sceneToTransitionTo, LoadSceneMode.Single, false);
-        _animationSequenceHandle = Timing.RunCoroutine(EFadeIn());
+        _animationSequenceHandle = Timing.RunCoroutine(EFadeIn(), SEQUENCE);
         // Each step waits on the previous handle, so the steps run strictly in order although all
         // start in the same frame.
         _animationSequenceHandle = Timing.RunCoroutine(EWait(timeToWaitBeforeWriting, _animationSequenceHandle), SEQUENCE);

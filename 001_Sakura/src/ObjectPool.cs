@@ -196,6 +196,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
             UnityEngine.Object.Destroy(go); // Nulls all existing pooled references in pool
         }
         pooledObjects.Clear(); // To make it functional again, we need to clear the Null references
+        _indexesInUse.Clear(); // The destroyed instances no longer hold their positions
     }
 
     /// <summary>
@@ -261,7 +262,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
                 }
                 break;
             case ObjectPoolSettingsSO.PreLoadOptions.Gradually:
-                GraduallyIncreasePool(settings.initialPoolSize, settings.graduallyIncreasePoolSettingsSO.batchSize, settings.graduallyIncreasePoolSettingsSO.timeBetweenBatchSpawn, settings.graduallyIncreasePoolSettingsSO.createOnlyUntilTargetAmount);
+                GraduallyIncreasePool(settings.initialPoolSize, settings.graduallyIncreasePoolSettingsSO.batchSize, settings.graduallyIncreasePoolSettingsSO.timeBetweenBatchSpawn, !settings.graduallyIncreasePoolSettingsSO.createOnlyUntilTargetAmount);
                 break;
             case ObjectPoolSettingsSO.PreLoadOptions.AllAtOnceAfterTime:
                 yield return new WaitForSeconds(settings.preLoadWaitTimer);
@@ -272,7 +273,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
                 break;
             case ObjectPoolSettingsSO.PreLoadOptions.GraduallyAfterTime:
                 yield return new WaitForSeconds(settings.preLoadWaitTimer);
-                GraduallyIncreasePool(settings.initialPoolSize, settings.graduallyIncreasePoolSettingsSO.batchSize, settings.graduallyIncreasePoolSettingsSO.timeBetweenBatchSpawn, settings.graduallyIncreasePoolSettingsSO.createOnlyUntilTargetAmount);
+                GraduallyIncreasePool(settings.initialPoolSize, settings.graduallyIncreasePoolSettingsSO.batchSize, settings.graduallyIncreasePoolSettingsSO.timeBetweenBatchSpawn, !settings.graduallyIncreasePoolSettingsSO.createOnlyUntilTargetAmount);
                 break;
         }
         yield return null;
@@ -284,6 +285,12 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
     /// </summary>
     private IEnumerator IEDelayedSpawnSetActive(GameObject reservedGameObject, float timer, System.Func<bool> cancelSpawnCondition = null)
     {
+        // A pool at its maximum size reserved nothing to activate.
+        if(reservedGameObject == null)
+        {
+            yield break;
+        }
+
         yield return new WaitForSeconds(timer);
 
         if(cancelSpawnCondition == null || !cancelSpawnCondition())
@@ -302,7 +309,11 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
         {
             // The last batch is cut to what remains: with a target of 10, 8 pooled and an
             // increment of 5, the batch is 2. The first batch starts before any wait.
-            InitializePool(null, pooledObjects.Count + incrementSize > targetAmount ? targetAmount - pooledObjects.Count : incrementSize);
+            int batchSize = pooledObjects.Count + incrementSize > targetAmount ? targetAmount - pooledObjects.Count : incrementSize;
+            for(int i = 0; i < batchSize; ++i)
+            {
+                IncreasePoolSize();
+            }
             yield return new WaitForSeconds(poolingOffset);
         }
     }
@@ -383,6 +394,18 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
                 --reservedIndex;
             }
 
+            // Reserved indexes above the removed entry shift down with it, as the pooled
+            // objects' own indexes do.
+            var shiftedIndexesInUse = new HashSet<int>();
+            foreach(var inUse in _indexesInUse)
+            {
+                if(inUse != i)
+                {
+                    shiftedIndexesInUse.Add(inUse > i ? inUse - 1 : inUse);
+                }
+            }
+            _indexesInUse = shiftedIndexesInUse;
+
             // Raised once per removed entry so every pooled object can update its stored index.
             OnNullReferenceIsDeleted(i);
         }
@@ -403,9 +426,10 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
             return toReturn;
         }
 
-        // IncreasePoolSize returns null when the size option forbids growth.
+        // IncreasePoolSize returns null when the size option forbids growth, and then no index
+        // is reserved.
         var toSpawn = IncreasePoolSize(enableObject, parentTransformIsUnscpecified);
-        index = pooledObjects.Count - 1; // Avoids inconsistencies
+        index = toSpawn == null ? -1 : pooledObjects.Count - 1; // Avoids inconsistencies
 
         return toSpawn;
     }
@@ -418,6 +442,11 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
         // Taken inactive so parent, position and rotation are all set before it is enabled. The
         // pool parent is applied only when no initialParent is given.
         var toReturn = Spawn(out index, false, initialParent == null);
+        // A pool at its maximum size has nothing to hand out.
+        if(toReturn == null)
+        {
+            return null;
+        }
         if(initialParent != null)
         {
             toReturn.transform.SetParent(initialParent);

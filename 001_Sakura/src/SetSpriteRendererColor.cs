@@ -25,8 +25,7 @@ public class SetSpriteRendererColor : FsmStateAction {
    public override void Reset() {
       gameObject  = null;
       spriteColor = Color.white;
-      // The default alpha is 0, so with defaults the sprite becomes fully transparent.
-      spriteAlpha = 0F;
+      spriteAlpha = 1F;
    }
 
    /// <summary>

@@ -48,19 +48,18 @@ public class SettingsSakuraIntTextMeshProUGUI : CustomMonoBehaviour
 
     public void UpdateText ()
     {
-        // The limit checks are strict. A value equal to _minPossibleNumber or _maxPossibleNumber
-        // still shows as a plain number.
+        // A value at or past _minPossibleNumber or _maxPossibleNumber shows that limit's text.
         int _currentValue = _variableToUse.LocalValue;
         string _stringToUse = _currentValue.ToString ();
 
-        if (_changeTextWhenMinPossibleNumberReached && _minPossibleNumber > _currentValue)
+        if (_changeTextWhenMinPossibleNumberReached && _minPossibleNumber >= _currentValue)
         {
             _stringToUse = _textToUseWhenMinPossibleNumberReached;
         }
 
         // The max check runs second, so if both conditions hold, the max text wins. For example,
         // with min 5, max 0 and value 3, the max text is shown.
-        if (_changeTextWhenMaxPossibleNumberReached && _maxPossibleNumber < _currentValue)
+        if (_changeTextWhenMaxPossibleNumberReached && _maxPossibleNumber <= _currentValue)
         {
             _stringToUse = _textToUseWhenMaxPossibleNumberReached;
         }
@@ -83,8 +82,13 @@ public class SettingsSakuraIntTextMeshProUGUI : CustomMonoBehaviour
         UpdateText ();
 
         // The handler is subscribed after the first UpdateText, so the initial text does not
-        // depend on an event firing. Nothing shown here unsubscribes it.
+        // depend on an event firing. OnDestroy unsubscribes it.
         _variableToUse.Instance.ValueHasChanged += ValueChanged;
+    }
+
+    private void OnDestroy ()
+    {
+        _variableToUse.Instance.ValueHasChanged -= ValueChanged;
     }
 
     #endregion

@@ -57,6 +57,11 @@ public class BGM : SubstitutablePrivateSingleton<BGM>
         // saved.
         _bgmList[_selectedBGMTrack.LocalValue].Play(_thisAudioSource);
     }
+
+    private void OnDestroy()
+    {
+        _selectedBGMTrack.Instance.ValueHasChanged -= OnBGMIndexChanged;
+    }
     #endregion
 
 }

@@ -62,4 +62,9 @@ public class BackgroundParticlesManager : Sakura.Core.CustomMonoBehaviour
         _selectedActiveBackground.Instance.ValueHasChanged += OnBGMIndexChanged;
         ChangeActiveBackground(_selectedActiveBackground.LocalValue);
     }
+
+    private void OnDestroy()
+    {
+        _selectedActiveBackground.Instance.ValueHasChanged -= OnBGMIndexChanged;
+    }
 }

@@ -230,6 +230,14 @@ public class BoardUnlockManager : Singleton<BoardUnlockManager>
         InitializeListeners();
     }
 
+    private void OnDestroy()
+    {
+        foreach (BoardUnlockInformation information in _boardsToUnlock)
+        {
+            information.hasBoardBeenUnlocked.Instance.ValueHasChanged -= OnBoardUnlocked;
+        }
+    }
+
     /// <summary>
     /// Waits four frames so the menu has spawned the board dummy images that the locks are parented
     /// to.

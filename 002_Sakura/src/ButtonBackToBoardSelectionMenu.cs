@@ -34,6 +34,15 @@ public class ButtonBackToBoardSelectionMenu : ReusuableBoardSelectionMenuElement
         _thisButton.interactable = !UIHelper.Instance.areInteractablesLocked.LocalValue;
     }
 
+    private void OnDestroy()
+    {
+        // The lock's owner may already be gone when everything is torn down.
+        if (UIHelper.Instance != null)
+        {
+            UIHelper.Instance.areInteractablesLocked.Instance.ValueHasChanged -= SetButtonInteractionValue;
+        }
+    }
+
     public void GoBack()
     {
         // Locks all interactables at once so the button can't be pressed again during the move.

@@ -108,6 +108,11 @@ public class ButtonGoToDailyLevels : Sakura.Core.CustomMonoBehaviour
         _startHasPassed = true;
     }
 
+    private void OnDestroy()
+    {
+        _dailyLevelsUnlocked.Instance.ValueHasChanged -= OnDailyLevelsUnlocked;
+    }
+
     /// <summary>
     /// Skips the first enable, which comes before Start; later enables refresh colours that may
     /// have changed while hidden.

@@ -179,8 +179,8 @@ public class ButtonLevelSwitch : SakuraButton
         // The daily dictionary stores a maximum index, so 1 is added to get a count. Example: a
         // stored 9 gives 10 levels, indices 0 to 9.
         int maximumIndex = Singleton<GameManager>.Instance.isDailyLevel ? Singleton<DailyLevelManager>.Instance.boardTypeMaxLevelIndexDictionary[Singleton<GameManager>.Instance.loadedLevelBoard.boardType] + 1 : Singleton<GameManager>.Instance.loadedLevelSequence.levels.Count;
-        // The last index is checked before 0, so when only one level exists Next is hidden and
-        // Previous is shown.
+        // The last index is checked before 0, so when only one level exists Previous is hidden
+        // here as well.
         if (_selectedLevelIndex.LocalValue == maximumIndex - 1)
         {
             switch (_buttonType)
@@ -189,7 +189,14 @@ public class ButtonLevelSwitch : SakuraButton
                     HideButton();
                     break;
                 case EButtonType.PreviousLevel:
-                    ShowButton();
+                    if (maximumIndex > 1)
+                    {
+                        ShowButton();
+                    }
+                    else
+                    {
+                        HideButton();
+                    }
                     break;
                 default:
                     break;
@@ -283,6 +290,12 @@ public class ButtonLevelSwitch : SakuraButton
         _selectedLevelIndex.Instance.ValueHasChanged += OnSelectedLevelIndexChange;
         EvaluateButton();
         SetInteractableValue();
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        _selectedLevelIndex.Instance.ValueHasChanged -= OnSelectedLevelIndexChange;
     }
 
     protected override void OnEnable()

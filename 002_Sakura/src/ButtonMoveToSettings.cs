@@ -22,6 +22,15 @@ public class ButtonMoveToSettings : ReusuableBoardSelectionMenuElement
         _thisButton.interactable = !UIHelper.Instance.areInteractablesLocked.LocalValue;
     }
 
+    private void OnDestroy()
+    {
+        // The lock's owner may already be gone when everything is torn down.
+        if (UIHelper.Instance != null)
+        {
+            UIHelper.Instance.areInteractablesLocked.Instance.ValueHasChanged -= SetButtonInteractionValue;
+        }
+    }
+
     public void SetButtonInteractionValue(object sender, ValueChangedEventArgs<bool> args)
     {
         _thisButton.interactable = !args.newValue;

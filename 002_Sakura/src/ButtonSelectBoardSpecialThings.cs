@@ -173,4 +173,10 @@ public class ButtonSelectBoard : SakuraButton
             _isBoardUnlocked.Instance.ValueHasChanged += OnBoardUnlocked;
         }
     }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        _isBoardUnlocked.Instance.ValueHasChanged -= OnBoardUnlocked;
+    }
 }

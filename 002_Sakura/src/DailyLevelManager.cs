@@ -247,7 +247,7 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
                 selectedMovement = possibleMovements[randomHoleIdMovementIndex];
 
                 // The landing hole must be empty. An empty middle is taken by chance; a middle
-                // holding the other colour is also accepted.
+                // holding the other colour is always accepted.
                 if (boardColorMap[selectedMovement.newPosition.id] == PEGPiece.PieceType.Unspecified)
                 {
                     if (((int)_settings.chanceOfGoingForEmptySpace > UnityEngine.Random.Range(0, 100))
@@ -256,7 +256,8 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
                         break;
                     }
 
-                    if (boardColorMap[selectedMovement.middleHole.id] != selectedFillerPiece)
+                    if (boardColorMap[selectedMovement.middleHole.id] != selectedFillerPiece
+                        && boardColorMap[selectedMovement.middleHole.id] != PEGPiece.PieceType.Unspecified)
                     {
                         break;
                     }

@@ -85,6 +85,12 @@ public class DailyLevelsText : Sakura.Core.CustomMonoBehaviour
         _startHasPassed = true;
     }
 
+    private void OnDestroy()
+    {
+        _dailyLevelsUnlocked.Instance.ValueHasChanged -= OnDailyLevelsUnlockedChange;
+        _totalLevelsCleared.Instance.ValueHasChanged -= OnMoreLevelsCleared;
+    }
+
     /// <summary>
     /// The first enable comes before Start has run, so the text is only refreshed on later enables.
     /// </summary>

@@ -581,6 +581,9 @@ public class GameManager : Singleton<GameManager> {
         isBroDuckLevel = (_loadedLevelIndex.LocalValue == 6 && loadedLevel.LevelBoard == Board.BoardType.Circle);
 
         redPiecesMoved = 0;
+        // A sequence left midway leaves its action behind; only this sequence's action runs.
+        _actionWhenLastLevelCleared.Clear();
+        _forceLevelClearAction = false;
         _actionWhenLastLevelCleared.Enqueue(actionWhenLastLevelCleared);
 
         // Outside tutorials this reads the current board's button position, so loadedLevelBoard
@@ -599,6 +602,8 @@ public class GameManager : Singleton<GameManager> {
         isBroDuckLevel = false;
 
         redPiecesMoved = 0;
+        _actionWhenLastLevelCleared.Clear();
+        _forceLevelClearAction = false;
         _actionWhenLastLevelCleared.Enqueue(actionWhenLastLevelCleared);
 
         Timing.RunCoroutine(LoadLevelSequence(toLoad, isTutorial ? _tutorialArea.transform.position : loadedLevelBoard.UndoResetRedoButtonPosition, boardToUse, isTutorial), GAME_MANAGER_ANIMATION);

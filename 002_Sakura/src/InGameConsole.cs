@@ -526,8 +526,9 @@ public class InGameConsole : CustomMonoBehaviour
         {
             SakuraSceneManager.LoadScene(args[1].Replace('_', ' '), mode);
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
     }
     
@@ -578,8 +579,9 @@ public class InGameConsole : CustomMonoBehaviour
                 Singleton<PlatformManager>.Instance.Debug_ResetPlatformAchievement(_index);
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
     }
 
@@ -607,8 +609,9 @@ public class InGameConsole : CustomMonoBehaviour
                 Singleton<PlatformManager>.Instance.Debug_UnlockPlatformAchievement(_index);
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
     }
 

@@ -62,14 +62,27 @@ public class LabelBoardUnlockProgress : CustomMonoBehaviour
 
     public void ChangeBoardProgressToTrack(SakuraString newProgress, int newAmountOfNeededClearedLevels)
     {
+        StopTrackingProgress();
         _currentUnlockProgress = newProgress;
         _requiredCompletedLevels = newAmountOfNeededClearedLevels;
 
-        // The handler is added on every call and never removed from a previously tracked string,
-        // so calling this twice with the same string subscribes twice.
+        // The handler is removed from the previously tracked string first, so it is subscribed once.
         _currentUnlockProgress.Instance.ValueHasChanged += OnProgressChanged;
 
         UpdateText();
+    }
+
+    private void StopTrackingProgress()
+    {
+        if (!_currentUnlockProgress.Debug_IsNull)
+        {
+            _currentUnlockProgress.Instance.ValueHasChanged -= OnProgressChanged;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        StopTrackingProgress();
     }
 
 }

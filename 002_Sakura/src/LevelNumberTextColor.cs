@@ -68,11 +68,15 @@ public class LevelNumberTextColor : CustomMonoBehaviour
 
     private void Start()
     {
-        // The handler is never removed, so the string keeps a reference to this component after it
-        // is destroyed.
+        // The handler is removed in OnDestroy, since the string outlives this component.
         _levelProgress.Instance.ValueHasChanged += OnValueChange;
         ChangeTextColor();
 
         _startHasPassed = true;
+    }
+
+    private void OnDestroy()
+    {
+        _levelProgress.Instance.ValueHasChanged -= OnValueChange;
     }
 }

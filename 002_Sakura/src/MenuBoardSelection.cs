@@ -360,6 +360,8 @@ public class MenuBoardSelection : Singleton<MenuBoardSelection>
 
     void EnableReusuableButtons()
     {
+        _reusuableCancelSelectionCanvas.enabled = true;
+
         _reusuableMoveToSettingsButton.gameObject.SetActive(true);
         _backToBoardSelection.gameObject.SetActive(true);
         _levelsClearedLegend.gameObject.SetActive(true);

@@ -100,7 +100,7 @@ public class MoveMainCameraButton : CustomMonoBehaviour
         }
 
         // Actions run in queue order and are all cleared afterwards, so each runs at most once.
-        foreach (System.Action item in toDoOnEnd)
+        foreach (System.Action item in toDoOnEnd.ToArray())
         {
             item.Invoke();
         }

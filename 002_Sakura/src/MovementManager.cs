@@ -58,10 +58,9 @@ public class MovementManager : Singleton<MovementManager>
         // The selection path is kept only when the selected piece is the one about to move.
         bool pathMustBeSelected = true;
         if (Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected != null
-            && Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece != null)
+            && Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece != null
+            && CanUndo)
         {
-            // Peek runs before the empty check, so an empty stack with a selected piece throws
-            // here.
             pathMustBeSelected = !_undoableMoves.Peek().movedPiece.Equals(Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece);
         }
         Singleton<GameManager>.Instance.ClearSelectionData(pathMustBeSelected);
@@ -88,9 +87,9 @@ public class MovementManager : Singleton<MovementManager>
     {
         bool pathMustBeSelected = true;
         if (Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected != null
-            && Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece != null)
+            && Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece != null
+            && CanRedo)
         {
-            // Same ordering as UndoRequest: Peek happens before the empty check.
             pathMustBeSelected = !_redoableMoves.Peek().movedPiece.Equals(Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece);
         }
         Singleton<GameManager>.Instance.ClearSelectionData(pathMustBeSelected);

@@ -93,6 +93,12 @@ public class PEGPiece : APooledObject
         OnDisableController();
         PieceWasDeselected();
         StopAllCoroutines();
+        // A piece that stays active, as after a reset or an immediate move, goes on counting down
+        // to its idle animation.
+        if (gameObject.activeInHierarchy)
+        {
+            StartCoroutine(IdleCountdownTrigger());
+        }
 	}
 
     public override void OnSpawn()
@@ -366,7 +372,7 @@ public class PEGPiece : APooledObject
             _isDiscardedPieceMovingToPile.Value = false;
 
             // On undo the jumped piece is only put back at the jumped hole. Otherwise it is
-            // discarded instantly and then also positioned at the jumped hole.
+            // discarded instantly from the jumped hole and stays on the discard pile.
             if (_jumpedOverPiece.pieceType == pieceType)
             {
                 if (isUndo)
@@ -381,8 +387,8 @@ public class PEGPiece : APooledObject
                 {
                     _jumpedOverPiece.OnDisableFlagCleaning();
                     _jumpedOverPiece.PieceGoOutAnimation();
-                    _jumpedOverPiece.PieceWasDiscarded(true);
                     _jumpedOverPiece.transform.position = moveMade.jumpedPosition.transform.position;
+                    _jumpedOverPiece.PieceWasDiscarded(true);
                 }
             }
         }
@@ -403,13 +409,13 @@ public class PEGPiece : APooledObject
 
     public void AnimResetPosition()
     {
+        SetBackToBoardLayer();
+
         // A piece already at its start position is drawn one step below still pieces.
         if (initialPosition == gameObject.transform.position)
         {
             _meshRenderer.sortingOrder = Singleton<SortingOrderManager>.Instance.settings.stillPieces - 1;
         }
-
-        SetBackToBoardLayer();
 
         // ControllerUpdate reads this flag on the next frame and starts the move back to
         // initialPosition. AnimMovePiece then clears the flag.
@@ -449,7 +455,8 @@ public class PEGPiece : APooledObject
 #region Controller
     private void InitController()
     {
-        // Started in Awake and stopped in OnDisable. Re-enabling the object does not restart it.
+        // Started in Awake and stopped in OnDisable (and restarted by OnDisableFlagCleaning on an
+        // active piece). Re-enabling the object does not restart it.
         StartCoroutine(IdleCountdownTrigger());
     }
 

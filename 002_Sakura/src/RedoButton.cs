@@ -41,7 +41,13 @@ public class RedoButton : CustomMonoBehaviour
     {
         // Subscribing here keeps the button's interactable state in step with the redo count.
         _redoMovementsCount.Instance.ValueHasChanged += OnMovementCountChanged;
+        SetInteractableValue();
         _startPassed = true;
+    }
+
+    private void OnDestroy()
+    {
+        _redoMovementsCount.Instance.ValueHasChanged -= OnMovementCountChanged;
     }
 
     public void RedoRequest()

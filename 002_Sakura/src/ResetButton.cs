@@ -41,7 +41,13 @@ public class ResetButton : CustomMonoBehaviour {
         // Reset availability is tied to the undo count, since there is something to reset only
         // after a move.
         _undoMovementsCount.Instance.ValueHasChanged += OnMovementCountChanged;
+        SetInteractableValue();
         _startPassed = true;
+    }
+
+    private void OnDestroy()
+    {
+        _undoMovementsCount.Instance.ValueHasChanged -= OnMovementCountChanged;
     }
 
     public void ResetRequest()

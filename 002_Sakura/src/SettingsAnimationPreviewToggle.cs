@@ -106,6 +106,13 @@ public class SettingsAnimationPreviewToggle : CustomMonoBehaviour
         _animationSpeed.Instance.ValueHasChanged += OnAnimationSpeeChange;
         _movementHints.Instance.ValueHasChanged += OnMovementHintsChange;
     }
+
+    private void OnDestroy()
+    {
+        _pegPieceSpeed.Instance.ValueHasChanged -= OnAnimationSpeeChange;
+        _animationSpeed.Instance.ValueHasChanged -= OnAnimationSpeeChange;
+        _movementHints.Instance.ValueHasChanged -= OnMovementHintsChange;
+    }
     #endregion
 
 }

@@ -39,4 +39,9 @@ public class SoftlockPreventer : CustomMonoBehaviour
     {
         _areInteractablesLocked.Instance.ValueHasChanged += OnUILocked;
     }
+
+    private void OnDestroy()
+    {
+        _areInteractablesLocked.Instance.ValueHasChanged -= OnUILocked;
+    }
 }

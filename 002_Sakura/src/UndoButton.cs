@@ -45,6 +45,11 @@ public class UndoButton : CustomMonoBehaviour
         _startPassed = true;
     }
 
+    private void OnDestroy()
+    {
+        _undoMovementsCount.Instance.ValueHasChanged -= OnMovementCountChanged;
+    }
+
     public void UndoRequest()
     {
         if (_button.interactable)

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Host;
 using Sakura.Core;
+using Sakura.Core.Tools;
 using Xunit;
 using BoardType = Board.BoardType;
 using PieceType = PEGPiece.PieceType;
@@ -154,6 +156,22 @@ namespace Game.Tests
                 Assert.All(level.LevelPieces, p => Assert.InRange(p.boardHoleID, 1, Boards.Of(level.LevelBoard).Count));
                 Assert.True(Solve(level.LevelBoard, level.LevelPieces) != null, "no clear of " + text);
             }
+        }
+
+        [Fact]
+        public void ALowerChanceOfJumpingOverAnEmptyHoleMakesLevelsOfFewerPegs()
+        {
+            using var session = new Session();
+            session.Run("wait 3");
+            var settings = (DailyLevelManagerSO)typeof(DailyLevelManager).GetField("_settings", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DailyLevelManager.Instance);
+            MethodInfo generate = typeof(DailyLevelManager).GetMethod("GenerateDailyLevel", BindingFlags.Instance | BindingFlags.NonPublic);
+            int PegsMade(int chance)
+            {
+                settings.chanceOfGoingForEmptySpace = new RangedInt(chance, chance);
+                return Enumerable.Range(0, Boards.Of(BoardType.Circle).Count)
+                    .Sum(i => ((CachedDailyLevel)generate.Invoke(DailyLevelManager.Instance, new object[] { BoardType.Circle, i, 0 })).LevelPieces.Count);
+            }
+            Assert.True(PegsMade(5) < PegsMade(100));
         }
 
         [Fact]

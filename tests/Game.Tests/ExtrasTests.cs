@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Host;
 using Sakura.Core;
 using Sakura.Core.Extras.Achievements;
@@ -200,8 +201,27 @@ namespace Game.Tests
             Assert.Contains("Logo Canvas", session.Run("wait 0.1", "show"));
 
             using var again = session.Restart();
-            again.Run("wait 0.5", "key BackQuote", "set Command Input quit");
+            again.Run("wait 0.5", "key BackQuote", "set Command Input loadscene Logo Additive");
+            string both = again.Run("wait 0.1", "show");
+            Assert.Contains("Logo Canvas", both);
+            Assert.Contains("Board Menu (40, 0)", both);
+            again.Run("set Command Input quit");
             Assert.True(again.Player.HasQuit);
+        }
+
+        [Fact]
+        public void TheMainSceneLoadedAgainLeavesNoHandlerOfItsOldObjectsOnTheValuesThatStay()
+        {
+            using var session = new Session();
+            session.Run("wait 10", "key BackQuote", "set Command Input loadscene Main Single", "wait 2");
+            SakuraVariableManager manager = SakuraVariableManager.Instance;
+            var nonStorable = (Dictionary<string, BaseSakuraVariableInstance>)typeof(SakuraVariableManager)
+                .GetField("_nonStorableDatabase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+            IEnumerable<string> left = manager.database.TemporalDatabase.Values.Concat(manager.database.PersistentDatabase.Values)
+                .Concat(manager.database.NonIDSpecificPersistentDatabase.Values).Concat(nonStorable.Values)
+                .SelectMany(v => (v.GetType().GetField("ValueHasChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(v) as Delegate)?.GetInvocationList() ?? new Delegate[0])
+                .Where(h => h.Target is UnityEngine.Object target && target == null).Select(h => h.Target.GetType().Name + "." + h.Method.Name);
+            Assert.Empty(left);
         }
 
         [Fact]

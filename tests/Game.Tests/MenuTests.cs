@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Host;
 using Sakura.Core;
@@ -51,6 +54,10 @@ namespace Game.Tests
             .SelectMany(j => new[] { $"click Board {board}/Hole {j.from}", $"click Board {board}/Hole {j.to}", "wait 1.5" }).ToArray();
 
         private static int Count(string shown, string name) => Regex.Matches(shown, Regex.Escape(name) + @"\(Clone\)").Count;
+
+        /// <summary>What GameManager runs when the loaded sequence has no next level.</summary>
+        private static Queue<Action> LastLevelActions() => (Queue<Action>)typeof(GameManager)
+            .GetField("_actionWhenLastLevelCleared", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance);
 
         [Fact]
         public void TheTitleDropsItsLettersTapsPlayThemAndTapsSpawnRipples()
@@ -117,6 +124,7 @@ namespace Game.Tests
             Assert.Contains("Level Numbers/Number 2 (24.5, 6.87) text=\"2\" color=#FF4040FF", shown);
             Assert.Contains("Board Triangle/Level Selection (25, 6) canvas=on", shown);
             Assert.Contains("Board Triangle/Select (25, 6) canvas=off", shown);
+            Assert.Contains("Board Menu/Cancel Selection Canvas (25, 6) canvas=on", shown);
 
             shown = session.Run("wait 6", "show Board Menu");
             Assert.Contains("Back Button (16.25, 10.75) [button]", shown);
@@ -177,6 +185,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARedoTappedWhileTheLastOneStillMovesFinishesItsJumpAtOnce()
+        {
+            // Level 5: red 11 takes red 12 landing on 13, then pushes blue 8 landing on 4.
+            using Session session = OnTriangle();
+            session.Run("click Level 5", LevelIn, "click Board Triangle/Hole 11", "click Board Triangle/Hole 13", "wait 2",
+                "click Board Triangle/Hole 13", "click Board Triangle/Hole 4", "wait 3", "click Undo", "wait 3", "click Undo", "wait 3");
+            Assert.Equal(Pegs(BoardType.Triangle, 4), Holes());
+
+            string shown = session.Run("click Redo", "wait 0.1", "click Redo", "wait 0.1", "show Red Peg Pool");
+            Assert.Contains("Red Peg(Clone) (25, 9.85)", shown);
+            Assert.Equal(".B.RB..B.......", Holes());
+            Assert.Single(DiscardPileManager.Instance.discardedPieces);
+        }
+
+        [Fact]
         public void TheBackButtonAndEscapeStepBackFromALevelToTheLevelViewToTheMenu()
         {
             using Session session = OnTriangle();
@@ -194,7 +217,10 @@ namespace Game.Tests
             Assert.Contains("Board Triangle/Select (25, 6) canvas=on [button]", shown);
             Assert.DoesNotContain("Board Menu/Back Button", shown);
 
-            session.Run("click Board Triangle/Select", "wait 7", "click Level 2", LevelIn, "key Escape", "wait 3");
+            // Only the level just chosen waits to run its end of sequence; the left level's is gone.
+            session.Run("click Board Triangle/Select", "wait 7", "click Level 2", LevelIn);
+            Assert.Single(LastLevelActions());
+            session.Run("key Escape", "wait 3");
             Assert.Equal(new string('.', 15), Holes());
             Assert.Contains("Board Triangle/Level Selection (25, 6) canvas=on", session.Run("show Level Selection"));
             session.Run("key Escape", "wait 8");

@@ -83,6 +83,11 @@ namespace Game.Tests
             Assert.Empty(DiscardPileManager.Instance.discardedPieces);
             Assert.Contains("Red Peg(Clone) (-1, -20)", shown);
             Assert.Equal(3, Regex.Matches(shown, "not interactable").Count);
+
+            // Back in place, the pegs count down to their idle animation again.
+            session.Run("wait 16");
+            Assert.All(GameManager.Instance.loadedLevelBoard.boardHoles.Where(h => h.currentPEGPiece != null),
+                h => Assert.True(h.currentPEGPiece.GetComponent<UnityEngine.Animator>().GetBool(PEGPieceManager.Instance.settings.idleParameterName)));
         }
 
         [Fact]

@@ -82,6 +82,19 @@ namespace Game.Tests
             Assert.Equal(new[] { false, true, false }, counts);
             var minimums = new[] { 79, 80, 81 }.Select(n => { cleared.LocalValue = n; return eighty.ConditionFulfilled; });
             Assert.Equal(new[] { false, true, true }, minimums);
+
+            // The letter counted can be a char variable's; a quest follows it as it changes.
+            SakuraChar letter = Build.Variable<SakuraChar, SakuraCharSO, char>("QuestTestLetter", 'X');
+            Condition threeOfTheLetter = MainScene.ContainsCharXTimes(progress, 'O', 3);
+            Build.Set(threeOfTheLetter, ("_specialStringFieldType", Condition.ESpecialStringFieldTypes.VariableChar),
+                ("_rightCharVariableField", MainScene.Labelless<LabellessSakuraChar>(letter)));
+            progress.LocalValue = "OOOX";
+            Assert.False(threeOfTheLetter.ConditionFulfilled);
+            SakuraBool flag = Build.Bool("QuestTestFlag");
+            QuestManager.Instance.FindQuestInstance(MainScene.AddQuest("QuestTestLetterCount", new[] { MainScene.Conditions(threeOfTheLetter) }, MainScene.SetFlag(flag)));
+            Assert.False(flag.LocalValue);
+            letter.LocalValue = 'O';
+            Assert.True(flag.LocalValue);
         }
 
         /// <summary>
@@ -184,9 +197,10 @@ namespace Game.Tests
             Assert.Equal(12, number.LocalValue);
             Number(ClearReward.ENumericChange.DivideBy, 5).ApplyRewardChanges();
             Assert.Equal(2, number.LocalValue);
-            Number(ClearReward.ENumericChange.MultiplyBy, 0).ApplyRewardChanges();
-            Assert.Equal(2, number.LocalValue);
             Number(ClearReward.ENumericChange.SetValue, 0).ApplyRewardChanges();
+            Assert.Equal(0, number.LocalValue);
+            Number(ClearReward.ENumericChange.IncrementBy, 3).ApplyRewardChanges();
+            Number(ClearReward.ENumericChange.MultiplyBy, 0).ApplyRewardChanges();
             Assert.Equal(0, number.LocalValue);
         }
     }

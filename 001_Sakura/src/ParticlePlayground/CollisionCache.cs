@@ -108,6 +108,7 @@ namespace ParticlePlayground
                 collisionPosition = (Vector3[])collisionPosition.Clone(),
                 collisionNormal = (Vector3[])collisionNormal.Clone(),
                 collisionTransform = (Transform[])collisionTransform.Clone(),
+                collisionGameObject = (GameObject[])collisionGameObject.Clone(),
                 collisionTransformPosition = (Vector3[])collisionTransformPosition.Clone(),
                 stickyPosition = (Vector3[])stickyPosition.Clone()
             };

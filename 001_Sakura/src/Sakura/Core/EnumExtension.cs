@@ -22,8 +22,9 @@ namespace Sakura.Core
                 throw new ArgumentNullException(nameof(compareValue));
             }
 
-            // Check if the compare value is defined in the enum type of the value
-            if (!Enum.IsDefined(value.GetType(), compareValue))
+            // Check that the compare value is of the value's enum type; a combination of its flags
+            // need not be a declared member.
+            if (value.GetType() != compareValue.GetType())
             {
                 throw
                     new ArgumentException(

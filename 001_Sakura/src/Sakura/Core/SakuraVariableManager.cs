@@ -529,9 +529,10 @@ namespace Sakura.Core
         public void TryToLoadAllDatabases(string fileName, bool alreadyConfirmedPathIsValid = false, bool loadTemporalOnly = false)
         {
             // When loadTemporalOnly is true, loaded persistent groups do not block the load. A
-            // loaded temporal group always does.
+            // loaded temporal group always does. Non-ID values are shared by every player, so
+            // those already in memory (as after ChangeSaveFile) do not block it and are kept.
+            bool keepNonIDSpecificValues = NonIDSpecificPersistentValuesAreLoaded;
             if (TemporalValuesAreLoaded
-                || (NonIDSpecificPersistentValuesAreLoaded && !loadTemporalOnly)
                 || (PersistentValuesAreLoaded && !loadTemporalOnly)
                 || (!alreadyConfirmedPathIsValid && !XMLManager.FileNameExists(fileName))) { return; }
 
@@ -552,8 +553,11 @@ namespace Sakura.Core
                 database.PersistentDatabase = loadedFile.PersistentDatabase;
                 OnNewPersistentDatabaseIsLoaded();
                 
-                database.NonIDSpecificPersistentDatabase = loadedFile.NonIDSpecificPersistentDatabase;
-                OnNewNonIDSpecificPersistentDatabaseIsLoaded();
+                if (!keepNonIDSpecificValues)
+                {
+                    database.NonIDSpecificPersistentDatabase = loadedFile.NonIDSpecificPersistentDatabase;
+                    OnNewNonIDSpecificPersistentDatabaseIsLoaded();
+                }
             }
         }
 

@@ -128,7 +128,7 @@ namespace Sakura.Core
             return "[Name: \"" + variableName +
                 "\" | Type: \"" + typeof(TValueType).Name +
                 "\" | Containing Collection Name: \"" + (containingCollection != null ? containingCollection.groupName : "Not Set") +
-                "\" | Local Value: \"" + initialValue.ToString() +
+                "\" | Local Value: \"" + initialValue?.ToString() +
                 "\" | Persistence Type: \"" + persistenceType.ToString() +
                 "\" | Load Type: \"" + loadType.ToString() +
                 "\" | Frozen Persistence: \"" + frozenPersistence.ToString() +
@@ -162,8 +162,12 @@ namespace Sakura.Core
         public int CompareTo(SakuraVariableSO<TValueType> other)
         {
             // Orders by initial value, so CompareTo can return 0 for assets that Equals calls
-            // different. With a null string on the left this throws.
-            return initialValue.CompareTo(other.initialValue);
+            // different. A null asset, and then a null value, comes first.
+            if (other == null)
+            {
+                return 1;
+            }
+            return System.Collections.Generic.Comparer<TValueType>.Default.Compare(initialValue, other.initialValue);
         }
         #endregion // Interface Implementations
     }

@@ -67,18 +67,17 @@ namespace Sakura.Core
     public class SubstitutablePrivateSingleton<TSubstitutableSingleton> : PrivateSingleton<TSubstitutableSingleton> where TSubstitutableSingleton : CustomMonoBehaviour
     {
         /// <summary>
-        /// Here the older instance is destroyed instead, and the lookup runs again to pick up the
-        /// survivor.
+        /// Here the older instance is destroyed instead, and this survivor becomes the instance.
         /// </summary>
         protected override void DestroyIfNeeded()
         {
             if (_instance != null && _instance != this)
             {
-                // Destroy takes effect only at the end of the frame, so the next
-                // InitializeInstance call does not see _instance as null.
+                // Destroy takes effect only at the end of the frame, so a lookup would still find
+                // the older instance; the survivor is assigned directly.
                 Destroy(_instance.gameObject);
 
-                InitializeInstance();
+                _instance = this as TSubstitutableSingleton;
             }
         }
     }
@@ -95,7 +94,7 @@ namespace Sakura.Core
             {
                 Destroy(_instance.gameObject);
 
-                InitializeInstance();
+                _instance = this as TSubstitutableSingleton;
             }
         }
     }

@@ -25,8 +25,14 @@ namespace Sakura.Core
             // FileMode.Create truncates any existing file, so an older, longer save leaves no
             // trailing bytes behind.
             FileStream fileStream = new FileStream(fullPath, FileMode.Create);
-            serializer.Serialize(information, fileStream);
-            fileStream.Close();
+            try
+            {
+                serializer.Serialize(information, fileStream);
+            }
+            finally
+            {
+                fileStream.Close();
+            }
             // Scrambling is a second pass over the file just written. The plain XML is read back,
             // substituted character by character, and the same path is overwritten.
             if(encryptXML)
@@ -67,8 +73,14 @@ namespace Sakura.Core
                     // requested, decoded otherwise. A second failure propagates to the caller.
                     fileStream.Close();
                     fileStream = new FileStream(fullPath, FileMode.Open);
-                    loadedData = serializer.Deserialize(isXMLEncrypted ? fileStream : CreateStreamFromString(Decrypt(fileStream))) as XMLDataType;
-                    fileStream.Close();
+                    try
+                    {
+                        loadedData = serializer.Deserialize(isXMLEncrypted ? fileStream : CreateStreamFromString(Decrypt(fileStream))) as XMLDataType;
+                    }
+                    finally
+                    {
+                        fileStream.Close();
+                    }
                 }
             }
 

@@ -82,7 +82,7 @@ namespace Sakura.Core.DebugTools
                 _sFps = fps.ToString(_formatSb.ToString());
 
                 // Change color when it goes above thresholds
-                _color = (fps >= 30) ? Color.green : ((fps > 10) ? Color.red : Color.yellow);
+                _color = (fps >= 30) ? Color.green : ((fps > 10) ? Color.yellow : Color.red);
 
                 _accum = 0f;
                 _frames = 0;

@@ -9,6 +9,7 @@ namespace Sakura.Core.Performance
     /// <summary>
     /// Class that specifies an action to be taken when loading a new scene (according to the scene name).
     /// </summary>
+    [System.Serializable]
     public class SceneLoadedAction : CollapsableListItem
     {
         /// <summary>

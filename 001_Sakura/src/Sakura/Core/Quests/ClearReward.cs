@@ -193,7 +193,7 @@ namespace Sakura.Core.Quests
             // _fieldType. _numericFieldType is not consulted here.
             int intFactor = _fieldType == EFieldType.Constant ? _intConstantFactor : _intVariableFactor.LocalValue;
             //Only exception is when numeric operation is inefficient, such as adding and subtracting by 0. Saaves RAM and time
-            if (intFactor == 0 && _numericChange != ENumericChange.SetValue)
+            if (intFactor == 0 && _numericChange != ENumericChange.SetValue && _numericChange != ENumericChange.MultiplyBy)
             {
                 return;
             }
@@ -259,7 +259,7 @@ namespace Sakura.Core.Quests
                     break;
             }
             //Only exception is when numeric operation is inefficient, such as adding and subtracting by 0. Saaves RAM and time
-            if (Math.Abs(floatFactor) < 0.000001d && _numericChange != ENumericChange.SetValue)
+            if (Math.Abs(floatFactor) < 0.000001d && _numericChange != ENumericChange.SetValue && _numericChange != ENumericChange.MultiplyBy)
             {
                 return;
             }
@@ -317,7 +317,7 @@ namespace Sakura.Core.Quests
                     break;
             }
             //Only exception is when numeric operation is inefficient, such as adding and subtracting by 0. Saaves RAM and time
-            if (Math.Abs(doubleFactor) < 0.000001d && _numericChange != ENumericChange.SetValue)
+            if (Math.Abs(doubleFactor) < 0.000001d && _numericChange != ENumericChange.SetValue && _numericChange != ENumericChange.MultiplyBy)
             {
                 return;
             }

@@ -695,6 +695,9 @@ namespace Sakura.Core.Quests
 			//Checks for right field being variable.
 			if (_rightFieldType == EFieldType.Variable && AttemptToSubscribe(ref variablesSubscribedTo, _rightStringVariableField.ID))
                 _rightStringVariableField.Instance.ValueHasChanged += toSubscribe.SubscriptionToValueChange_String;
+			//Checks for the counted char being variable.
+			if (UsesRightCharVariable && AttemptToSubscribe(ref variablesSubscribedTo, _rightCharVariableField.ID))
+				_rightCharVariableField.Instance.ValueHasChanged += toSubscribe.SubscriptionToValueChange_Char;
         }
 
 		private void SubscribeToValueChanges_Char(ref Dictionary<string, int> variablesSubscribedTo, QuestInstance toSubscribe)
@@ -833,6 +836,9 @@ namespace Sakura.Core.Quests
 			//Checks for right field being variable.
 			if (_rightFieldType == EFieldType.Variable && AttemptToUnSubscribe(ref variablesSubscribedTo, _rightStringVariableField.ID))
 				_rightStringVariableField.Instance.ValueHasChanged -= toUnSubscribe.SubscriptionToValueChange_String;
+			//Checks for the counted char being variable.
+			if (UsesRightCharVariable && AttemptToUnSubscribe(ref variablesSubscribedTo, _rightCharVariableField.ID))
+				_rightCharVariableField.Instance.ValueHasChanged -= toUnSubscribe.SubscriptionToValueChange_Char;
 		}
 
 		private void UnSubscribeToValueChanges_Char(ref Dictionary<string, int> variablesSubscribedTo, QuestInstance toUnSubscribe)
@@ -918,7 +924,8 @@ namespace Sakura.Core.Quests
 						(_rightBoolVariableField.Debug_IsNull && _booleanConditionType != EBooleanConditionType.NoOtherCondition);
 				case EConditionType.String:
 					return (leftIsAVariable && _leftStringVariableField.Debug_IsNull) ||
-						(rightIsAVariable && _rightStringVariableField.Debug_IsNull);
+						(rightIsAVariable && _rightStringVariableField.Debug_IsNull) ||
+						(UsesRightCharVariable && _rightCharVariableField.Debug_IsNull);
 				case EConditionType.Char:
 					return (leftIsAVariable && _leftCharVariableField.Debug_IsNull) ||
 						(rightIsAVariable && _rightCharVariableField.Debug_IsNull);
@@ -1782,7 +1789,8 @@ namespace Sakura.Core.Quests
 			//Makes sure that no variables are null, for compatibility reasons, might be in the process
 			//of debugging.
 			if ( (_leftFieldType == EFieldType.Variable && _leftStringVariableField == null) ||
-				(_rightFieldType == EFieldType.Variable && _rightStringVariableField == null) )
+				(_rightFieldType == EFieldType.Variable && _rightStringVariableField == null) ||
+				(UsesRightCharVariable && _rightCharVariableField == null) )
 				throw new NullReferenceException("Condition uses string variables but one side is yet to be assigned one.");
 
             //Depending on the condition type, follows.
@@ -1803,6 +1811,12 @@ namespace Sakura.Core.Quests
 			// An undefined string condition type evaluates to false.
 			return false;
 		}
+
+		/// <summary>
+		/// Whether a ContainsCharXTimes condition counts the char held by the right char variable.
+		/// </summary>
+		private bool UsesRightCharVariable => _stringConditionType == EStringConditionType.ContainsCharXTimes &&
+			_specialStringFieldType == ESpecialStringFieldTypes.VariableChar;
 
 		protected internal string LeftStringValue()
 		{
@@ -1852,9 +1866,9 @@ namespace Sakura.Core.Quests
 		{
 			//Actual values of the strings and chars.
 			string leftValue = LeftStringValue();
-			// Reads the right side through the char fields, which are selected by _rightFieldType.
-			// The right string fields are not used here.
-			char rightValue = RightCharValue();
+			// Reads the right side through the char fields, which are selected by
+			// _specialStringFieldType. The right string fields are not used here.
+			char rightValue = UsesRightCharVariable ? _rightCharVariableField.LocalValue : _rightCharConstantField;
 
 			//Gets the number of times the char is present in the string.
 			int charAmountInString = leftValue.AmountOfTimesCharRepeatsInString(rightValue);

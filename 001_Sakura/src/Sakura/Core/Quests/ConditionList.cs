@@ -121,7 +121,7 @@ namespace Sakura.Core.Quests
                     if (i == _conditionList.Count - 1 && cond._conditionCategory == Condition.EConditionCategory.OpenGroup)
                         return false;
                     // At last set the 'lastWas' value corectly.
-                    lastWasConsecutiveClosing = cond._conditionCategory == Condition.EConditionCategory.OpenGroup;
+                    lastWasConsecutiveClosing = cond._conditionCategory == Condition.EConditionCategory.CloseGroup;
                 }
 
                 /* If by the end of the loop the counter isn't neutral, signal.

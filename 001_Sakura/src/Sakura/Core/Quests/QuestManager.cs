@@ -79,17 +79,17 @@ namespace Sakura.Core.Quests
         /// <param name="questReference"> The quest reference to base the quest instance from. </param>
         public void CreateQuestInstance(QuestSO questReference)
         {
-            // Dictionary Add throws on a duplicate iD, so two assets sharing an iD, or preloading
-            // an already created quest, fail here.
+            // Dictionary Add throws on a duplicate iD, so callers create only an iD not yet
+            // loaded.
             loadedQuests.Add(questReference.iD, new QuestInstance(questReference));
         }
 
         private void PreLoadQuests()
         {
-            // Each preloaded asset gets an instance; a duplicate in the list throws in
-            // CreateQuestInstance.
+            // Each preloaded asset gets an instance, unless a lookup before Start (or an asset with
+            // the same iD) already created it.
             foreach (QuestSO quest in preLoadedQuests)
-                CreateQuestInstance(quest);
+                FindQuestInstance(quest);
         }
     }
 }

@@ -40,10 +40,7 @@ namespace Sakura.Core.SceneManagement
             // Listeners run before the load starts, so they still see the old scene and can act on
             // it first.
             OnNewSceneLoaded(sceneName, loadSceneMode);
-            // The loadSceneMode argument is only passed to listeners; this load always replaces
-            // the current scene, so an Additive request is reported as Additive but not loaded
-            // that way.
-            SceneManager.LoadScene(sceneName, LoadSceneMode.Single); // LoadSceneMode.Single only available here.
+            SceneManager.LoadScene(sceneName, loadSceneMode);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode loadSceneMode,

@@ -81,6 +81,18 @@ namespace Sakura.Core.UI
         }
 
         /// <summary>
+        /// Stops listening to the shared lock, which outlives this button.
+        /// </summary>
+        protected virtual void OnDestroy()
+        {
+            // The lock's owner may already be gone when everything is torn down.
+            if (UIHelper.Instance != null)
+            {
+                UIHelper.Instance.areInteractablesLocked.Instance.ValueHasChanged -= OnInteractableValueChanged;
+            }
+        }
+
+        /// <summary>
         /// Handle events that occur at the object awake time.
         /// </summary>
         protected virtual void Awake()
