@@ -88,7 +88,7 @@ public class InGameConsole : CustomMonoBehaviour
     private void Awake()
     {
         logs = new List<DeviceLogUI>();
-        commandHistoryIndex = 0;
+        commandHistoryIndex = DebugCommands.Instance.CommandHistory.Count;
 
         PrintHeader();
         PrintLogs();

@@ -56,9 +56,10 @@ public class ShowcasePathFollow : MonoBehaviour
 
         _moveAlongPath.move = false;
         // Each toggle restarts from initialPosition, which must be a valid index into
-        // pathSequence.
+        // pathSequence, at the start of its path.
         _pathID = initialPosition;
         _moveAlongPath.path = pathSequence[_pathID].toFollow;
+        _moveAlongPath.distance = 0f;
         _moveAlongPath.transitionTime = PEGPieceManager.Instance.settings.MoveTransitionTime;
 
         if(_isAnimationOn){
