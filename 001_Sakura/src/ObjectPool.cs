@@ -89,10 +89,10 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
     /// The index stays in _indexesInUse until Despawn, so the object is not handed out again even
     /// if something else deactivates it.
     /// </summary>
-    public GameObject Spawn(bool enableObject = true, bool parentTransformIsUnscpecified = true)
+    public GameObject Spawn(bool enableObject = true, bool parentTransformIsUnspecified = true)
     {
         int index;
-        var toReturn = Spawn(out index, enableObject, parentTransformIsUnscpecified);
+        var toReturn = Spawn(out index, enableObject, parentTransformIsUnspecified);
         _indexesInUse.Add(index);
         return toReturn;
     }
@@ -318,7 +318,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
         }
     }
 
-    private GameObject IncreasePoolSize(bool enableObject = false, bool parentTransformIsUnscpecified = true)
+    private GameObject IncreasePoolSize(bool enableObject = false, bool parentTransformIsUnspecified = true)
     {
         // Growth is allowed for IndefiniteMax, for PreDefinedMax below maxPoolSize, and for
         // OnlyInitialBatch below initialPoolSize; otherwise null is returned. With the default
@@ -340,7 +340,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
             toSpawn.SetActive(enableObject);
             poolObj.IsBeingInitialized = false;
             // Reparented only when the caller gives no parent; world position is kept.
-            if(parentTransformIsUnscpecified)
+            if(parentTransformIsUnspecified)
             {
                 toSpawn.transform.SetParent(poolTransform, true);
             }
@@ -355,7 +355,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
     /// reserved, removing destroyed entries passed on the way. If none is free, the pool grows and
     /// the new last index is returned.
     /// </summary>
-    private GameObject Spawn(out int index, bool enableObject = true, bool parentTransformIsUnscpecified = true)
+    private GameObject Spawn(out int index, bool enableObject = true, bool parentTransformIsUnspecified = true)
     {
         GameObject toReturn = null;
         var nullReferenceContainer = new HashSet<int>();
@@ -413,7 +413,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
         if(reservedForReactivationAllowed)
         {
             var toReturnTransform = toReturn.transform;
-            if(parentTransformIsUnscpecified)
+            if(parentTransformIsUnspecified)
             {
                 if((toReturnTransform.parent == null || toReturnTransform.parent != poolTransform))
                 {
@@ -428,7 +428,7 @@ public class ObjectPool : CustomMonoBehaviour, IObjectPool
 
         // IncreasePoolSize returns null when the size option forbids growth, and then no index
         // is reserved.
-        var toSpawn = IncreasePoolSize(enableObject, parentTransformIsUnscpecified);
+        var toSpawn = IncreasePoolSize(enableObject, parentTransformIsUnspecified);
         index = toSpawn == null ? -1 : pooledObjects.Count - 1; // Avoids inconsistencies
 
         return toSpawn;

@@ -17,7 +17,7 @@ public class SettingsSakuraBoolToggle : CustomMonoBehaviour
 
     #region Other Variables
 
-    private Toggle _thisSlider;
+    private Toggle _thisToggle;
 
     #endregion
 
@@ -36,14 +36,14 @@ public class SettingsSakuraBoolToggle : CustomMonoBehaviour
 
     private void Awake ()
     {
-        _thisSlider = gameObject.GetComponent <Toggle> ();
+        _thisToggle = gameObject.GetComponent <Toggle> ();
     }
 
     private void Start ()
     {
         // Start runs after every Awake, so the Toggle shows the stored value before the user can
         // interact with it.
-        _thisSlider.isOn = _variableToSet.LocalValue;
+        _thisToggle.isOn = _variableToSet.LocalValue;
     }
 
     #endregion

@@ -118,7 +118,7 @@ namespace Sakura.Core
                 }
                 else
                 {
-                    SakuraVariableManager.Instance.SavePersistentAndNonIDPsersistent();
+                    SakuraVariableManager.Instance.SavePersistentAndNonIDPersistent();
                 }
                 
             }
@@ -137,13 +137,13 @@ namespace Sakura.Core
                 var requiredKey = SakuraVariableManager.Instance.GetDatabaseKey(_sakuraVariableSOReference);
                 // Store choice matches SubscribeToEvents: temporal, then per-player persistent,
                 // then non-ID-specific persistent.
-                var retrievedValue = _sakuraVariableSOReference.persistenceType == SakuraVariableSO<int>.EVariablePersistenceType.Temporal
+                var dictionaryToUse = _sakuraVariableSOReference.persistenceType == BaseSakuraVariableSO.EVariablePersistenceType.Temporal
                     ? SakuraVariableManager.Instance.database.TemporalDatabase
                     : _sakuraVariableSOReference.isAffectedByPlayerID
                         ? SakuraVariableManager.Instance.database.PersistentDatabase
                         : SakuraVariableManager.Instance.database.NonIDSpecificPersistentDatabase;
 
-                var gotExistingValue = retrievedValue.TryGetValue(requiredKey, out existingValue);
+                var gotExistingValue = dictionaryToUse.TryGetValue(requiredKey, out existingValue);
                 if (gotExistingValue)
                 {
                     // The entry under this key must be a SakuraVariableInstance<TValueType>,
@@ -155,7 +155,7 @@ namespace Sakura.Core
                     _valueReference = new SakuraVariableInstance<TValueType>(_sakuraVariableSOReference);
                     // Registering the new instance lets every wrapper of the same asset share one
                     // runtime value.
-                    retrievedValue.Add(requiredKey, _valueReference);
+                    dictionaryToUse.Add(requiredKey, _valueReference);
                 }
             }
             else
@@ -174,8 +174,8 @@ namespace Sakura.Core
             // This must run after _valueReference is set so the setter's lazy init does not load a
             // second time.
             IsLocalValueFrozen = ((GameSettingsManager.Instance.saveFileSettings.preDefinedSettings.debugMaster & SaveFileSettingsSO.EDebugSettings.UseIgnoreChanges) != 0 &&
-                            ((_sakuraVariableSOReference.persistenceType == SakuraVariableSO<int>.EVariablePersistenceType.Temporal && ((GameSettingsManager.Instance.saveFileSettings.preDefinedSettings.ignoreChanges & SaveFileSettingsSO.EIgnoreChanges.IgnoreTemporalChanges) != 0))
-                             || (_sakuraVariableSOReference.persistenceType != SakuraVariableSO<int>.EVariablePersistenceType.Temporal && ((GameSettingsManager.Instance.saveFileSettings.preDefinedSettings.ignoreChanges & SaveFileSettingsSO.EIgnoreChanges.IgnorePersistentChanges) != 0)))
+                            ((_sakuraVariableSOReference.persistenceType == BaseSakuraVariableSO.EVariablePersistenceType.Temporal && ((GameSettingsManager.Instance.saveFileSettings.preDefinedSettings.ignoreChanges & SaveFileSettingsSO.EIgnoreChanges.IgnoreTemporalChanges) != 0))
+                             || (_sakuraVariableSOReference.persistenceType != BaseSakuraVariableSO.EVariablePersistenceType.Temporal && ((GameSettingsManager.Instance.saveFileSettings.preDefinedSettings.ignoreChanges & SaveFileSettingsSO.EIgnoreChanges.IgnorePersistentChanges) != 0)))
                             && (GameSettingsManager.Instance.saveFileSettings.IsValueInIgnoreDictionary(_sakuraVariableSOReference.iD)));
         }
         public void OnNewDatabaseIsLoaded(object sender, NewDatabaseIsLoadedEventArgs e)

@@ -84,7 +84,7 @@ namespace Sakura.Core
             }
 
             bool correctPersistence = true;
-            BaseSakuraVariableSO soWithoutContainingCollection = null;
+            BaseSakuraVariableSO soWithWrongPersistence = null;
             try
             {
                 // A null element throws at the member access and is reported by the
@@ -94,17 +94,17 @@ namespace Sakura.Core
                     if (so.persistenceType != groupPersistenceType)
                     {
                         correctPersistence = false;
-                        soWithoutContainingCollection = so;
+                        soWithWrongPersistence = so;
                         break;
                     }
                 }
 
                 if (!correctPersistence)
                 {
-                    if (soWithoutContainingCollection != null)
+                    if (soWithWrongPersistence != null)
                     {
-                        message = "Custom Variable Collection SO - \"" + soWithoutContainingCollection.variableName +
-                                  "\" is of persistence type: \"" + soWithoutContainingCollection.persistenceType +
+                        message = "Custom Variable Collection SO - \"" + soWithWrongPersistence.variableName +
+                                  "\" is of persistence type: \"" + soWithWrongPersistence.persistenceType +
                                   "\" on a \"" + groupPersistenceType + "\" collection. Please correct.";
                         return false;
                     }

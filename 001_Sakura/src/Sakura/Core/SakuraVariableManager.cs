@@ -295,7 +295,7 @@ namespace Sakura.Core
 
         public void SaveNonIDSpecificValues() => SaveValues(false, false, true);
 
-        public void SavePersistentAndNonIDPsersistent() => SaveValues(false, true, true);
+        public void SavePersistentAndNonIDPersistent() => SaveValues(false, true, true);
 
         public void SaveValues(bool saveTemporal, bool savePersistent, bool saveNonIDSpecificPersistent)
         {

@@ -14,7 +14,7 @@ namespace Sakura.Core
         {
             Singleton<ResolutionManager>.Instance.SetResolution();
             QualitySettings.vSyncCount = Singleton<GameSettingsManager>.Instance.videoSettings.vSync.LocalValue;
-            Singleton<SakuraVariableManager>.Instance.SavePersistentAndNonIDPsersistent();
+            Singleton<SakuraVariableManager>.Instance.SavePersistentAndNonIDPersistent();
         }
         #endregion
     }

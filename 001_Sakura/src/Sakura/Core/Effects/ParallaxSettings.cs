@@ -86,17 +86,17 @@ namespace Sakura.Core.Effects {
             // This branch is only reached when bottom-left < x < top-right, so maxX is positive
             // and never zero.
             float maxX = _toCheckTopRight.position.x - _toCheckBottomLeft.position.x;
-            float num  = 0;
+            float distanceFromStart  = 0;
 
             // calculate the difference to the base position ourselves, just to be
             // very explicit about what's happening.
             if (!_simple2DInvertXToCheck) {
-               num = toUseCheck.position.x - _toCheckBottomLeft.position.x;
+               distanceFromStart = toUseCheck.position.x - _toCheckBottomLeft.position.x;
             } else {
-               num = _toCheckTopRight.position.x - toUseCheck.position.x;
+               distanceFromStart = _toCheckTopRight.position.x - toUseCheck.position.x;
             }
 
-            return num / maxX;
+            return distanceFromStart / maxX;
          }
       }
 
@@ -108,17 +108,17 @@ namespace Sakura.Core.Effects {
             return _simple2DInvertYToCheck ? 0F : 1F;
          } else {
             float maxY = _toCheckTopRight.position.y - _toCheckBottomLeft.position.y;
-            float num  = 0;
+            float distanceFromStart  = 0;
 
             // calculate the difference to the base position ourselves, just to be
             // very explicit about what's happening.
             if (!_simple2DInvertYToCheck) {
-               num = toUseCheck.position.y - _toCheckBottomLeft.position.y;
+               distanceFromStart = toUseCheck.position.y - _toCheckBottomLeft.position.y;
             } else {
-               num = _toCheckTopRight.position.y - toUseCheck.position.y;
+               distanceFromStart = _toCheckTopRight.position.y - toUseCheck.position.y;
             }
 
-            return num / maxY;
+            return distanceFromStart / maxY;
          }
       }
       /// <summary>

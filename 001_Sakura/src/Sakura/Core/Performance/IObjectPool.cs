@@ -23,7 +23,7 @@ namespace Sakura.Core.Performance
         /// <summary>
         /// Takes an object out of the pool.
         /// </summary>
-        GameObject Spawn(bool enableObject = true, bool parentTransformIsUnscpecified = true);
+        GameObject Spawn(bool enableObject = true, bool parentTransformIsUnspecified = true);
 
         /// <summary>
         /// Takes an object out of the pool and places it.

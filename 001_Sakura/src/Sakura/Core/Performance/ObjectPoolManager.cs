@@ -34,9 +34,9 @@ namespace Sakura.Core.Performance
         {
             get
             {
-                foreach(var gameObjPool in allObjectPools.Keys)
+                foreach(var pooledPrefab in allObjectPools.Keys)
                 {
-                    if(gameObjPool.GetComponent<APooledObject>() == null)
+                    if(pooledPrefab.GetComponent<APooledObject>() == null)
                     {
                         return false;
                     }

@@ -82,9 +82,9 @@ namespace Sakura.Core.Performance
 
         #region IObjectPool implementation
 
-        public GameObject Spawn(bool enableObject = true, bool parentTransformIsUnscpecified = true)
+        public GameObject Spawn(bool enableObject = true, bool parentTransformIsUnspecified = true)
         {
-            return PoolReference.Spawn(enableObject, parentTransformIsUnscpecified);
+            return PoolReference.Spawn(enableObject, parentTransformIsUnspecified);
         }
 
         public GameObject Spawn(Vector3 initialPosition, Quaternion initialRotation, Transform initialParent = null, bool enableObject = true)

@@ -1606,22 +1606,22 @@ namespace Sakura.Core.Quests
 			switch(_numericConditionType)
             {
 				case ENumericConditionType.IsIncreasedAtLeastBy:
-					IsIncreasedAtLeastBy();
+					InitializeStorage_IsIncreasedAtLeastBy();
 					break;
 				case ENumericConditionType.IsDecreasedAtLeastBy:
-					IsDecreasedAtLeastBy();
+					InitializeStorage_IsDecreasedAtLeastBy();
 					break;
 				case ENumericConditionType.IsAtLeastXTimesSmaller:
-					IsAtLeastXTimesSmaller();
+					InitializeStorage_IsAtLeastXTimesSmaller();
 					break;
 				case ENumericConditionType.IsAtLeastXTimesGreater:
-					IsAtLeastXTimesGreater();
+					InitializeStorage_IsAtLeastXTimesGreater();
 					break;
 			}
         }
 
 		//General utility methods not seen in the interface.
-		private void IsIncreasedAtLeastBy()
+		private void InitializeStorage_IsIncreasedAtLeastBy()
         {
 			//Calculates the target value that this quest must hold on he left side after taking into account rounding errors.
 			//Does so depending on the min threshold. Checks that can be performed.
@@ -1649,7 +1649,7 @@ namespace Sakura.Core.Quests
 			else
 				_temporaryIntTargetStorage.LocalValue = CheckNumericCondition_GetLeftInt() + CheckNumericCondition_GetRightInt();
 		}
-		private void IsDecreasedAtLeastBy()
+		private void InitializeStorage_IsDecreasedAtLeastBy()
         {
 			//Calculates the target value that this quest must hold on he left side after taking into account rounding errors.
 			//Does so depending on the min threshold. Checks that can be performed.
@@ -1675,7 +1675,7 @@ namespace Sakura.Core.Quests
 			else
 				_temporaryIntTargetStorage.LocalValue = CheckNumericCondition_GetLeftInt() - CheckNumericCondition_GetRightInt();
 		}
-		private void IsAtLeastXTimesSmaller()
+		private void InitializeStorage_IsAtLeastXTimesSmaller()
         {
 			//Calculates the target value that this quest must hold on he left side after taking into account rounding errors.
 			//Does so depending on the min threshold. Checks that can be performed.
@@ -1703,7 +1703,7 @@ namespace Sakura.Core.Quests
 			else
 				_temporaryIntTargetStorage.LocalValue = CheckNumericCondition_GetLeftInt() / CheckNumericCondition_GetRightInt();
 		}
-		private void IsAtLeastXTimesGreater()
+		private void InitializeStorage_IsAtLeastXTimesGreater()
         {
 			//Calculates the target value that this quest must hold on he left side after taking into account rounding errors.
 			//Does so depending on the min threshold. Checks that can be performed.

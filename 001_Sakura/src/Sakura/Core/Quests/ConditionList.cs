@@ -234,7 +234,7 @@ namespace Sakura.Core.Quests
                 int currentGroupLayer = 0;
                 // True while operands are joined by AND. Any entry other than an operand or a
                 // CloseGroup switches it to OR for the next operand.
-                bool currentIsOnType = true; // false if OR, true if AND
+                bool isOnAndPath = true; // false if OR, true if AND
                 // Depth at which an Or was reached with everything before it already true. Entries
                 // one level deeper are then skipped. It starts at -10 so that no real depth, which
                 // starts at 0, matches it by accident.
@@ -252,7 +252,7 @@ namespace Sakura.Core.Quests
 
                     if (cond._conditionCategory != Condition.EConditionCategory.Condition && cond._conditionCategory != Condition.EConditionCategory.QuestCompletedRequirement &&
                         cond._conditionCategory != Condition.EConditionCategory.CloseGroup)
-                        currentIsOnType = false;
+                        isOnAndPath = false;
 
 
                     // Skips the entries one level below the depth that already validated through
@@ -274,7 +274,7 @@ namespace Sakura.Core.Quests
                             // The group just closed was one level deeper, so its Or marker is
                             // cleared for the next group at that depth.
                             groupLayerToLastOrCheck[currentGroupLayer + 1] = false;
-                            currentIsOnType = true;
+                            isOnAndPath = true;
                             break;
 
                         case Condition.EConditionCategory.Or:
@@ -289,7 +289,7 @@ namespace Sakura.Core.Quests
                         case Condition.EConditionCategory.Condition:
                             // AND path: once the result is false it stays false, because later
                             // operands are only read while it is still true.
-                            if (currentIsOnType) // if we were on an AND path
+                            if (isOnAndPath) // if we were on an AND path
                             {
                                 // if previous conditions haven't been satisfied then skip, the entire thing is false
                                 if (arePreviousConditionsFulfilled)
@@ -299,7 +299,7 @@ namespace Sakura.Core.Quests
                                 arePreviousConditionsFulfilled = cond.ConditionFulfilled;
 
                             // Each operand restores AND as the default link to the next operand.
-                            currentIsOnType = true; // reset at the end of the loop.
+                            isOnAndPath = true; // reset at the end of the loop.
                             break;
                     }
                 }
@@ -386,13 +386,13 @@ namespace Sakura.Core.Quests
             {
                 // True when the previous entry left the builder in operand state and this is not
                 // the final entry.
-                bool isOnLast = lastWasCondition && i < _conditionList.Count - 1;
+                bool lastWasConditionBeforeFinal = lastWasCondition && i < _conditionList.Count - 1;
                 Condition cond = _conditionList[i];
 
                 // Remove the additional ][ that would be added if there was a group in between.
                 if (cond._conditionCategory == Condition.EConditionCategory.Unspecified)
                 {
-                    if(lastWasGroupDelimiter && !isOnLast)
+                    if(lastWasGroupDelimiter && !lastWasConditionBeforeFinal)
                         sb.Remove(sb.Length - 22, 22);
                     continue;
                 }

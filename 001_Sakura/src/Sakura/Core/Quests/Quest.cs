@@ -67,7 +67,7 @@ namespace Sakura.Core.Quests
         /// <summary>
         /// Raised after ApplyRewardChanges, so handlers see rewards that were already applied.
         /// </summary>
-        public event EventHandler<RewardsReceivedEventArgs> RewardsRecieved;
+        public event EventHandler<RewardsReceivedEventArgs> RewardsReceived;
 
         #region Fields
 
@@ -142,8 +142,8 @@ namespace Sakura.Core.Quests
 
         public void OnRewardsReceived()
         {
-            if (RewardsRecieved != null)
-                RewardsRecieved(this, new RewardsReceivedEventArgs(questReference));
+            if (RewardsReceived != null)
+                RewardsReceived(this, new RewardsReceivedEventArgs(questReference));
         }
 
         #endregion

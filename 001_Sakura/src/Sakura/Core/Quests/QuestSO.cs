@@ -428,8 +428,8 @@ namespace Sakura.Core.Quests
         {
             for (int i = 0; i < clearRewards.Count; i++)
             {
-                ClearReward compareValue = clearRewards[i];
-                if (compareValue.Debug_HasNullVariableFields)
+                ClearReward clearReward = clearRewards[i];
+                if (clearReward.Debug_HasNullVariableFields)
                 {
                     StringBuilder sb = new StringBuilder("ClearReward at index ");
                     sb.Append(i.ToString());
