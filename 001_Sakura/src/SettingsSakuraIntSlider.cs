@@ -24,8 +24,7 @@ public class SettingsSakuraIntSlider : CustomMonoBehaviour
     {
         // The cast truncates toward zero, so 2.9 becomes 2 and -2.9 becomes -2. Enable whole
         // numbers on the slider if exact steps are needed.
-        int _roundedValue = (int) newValue;
-        _variableToSet.LocalValue = _roundedValue;
+        _variableToSet.LocalValue = (int) newValue;
     }
 
     #endregion

@@ -11,15 +11,15 @@ namespace Sakura.Core
         public static HashSet<TValue> GetDeepClone<TValue>(this HashSet<TValue> hashset)
             where TValue : ICloneable
         {
-            HashSet<TValue> returnDictionary = new HashSet<TValue>();
+            HashSet<TValue> returnHashSet = new HashSet<TValue>();
 
             foreach (TValue t in hashset)
             {
                 TValue clonedValue = (TValue) t.Clone();
-                returnDictionary.Add(clonedValue);
+                returnHashSet.Add(clonedValue);
             }
 
-            return returnDictionary;
+            return returnHashSet;
         }
 
         /// <summary>
@@ -27,15 +27,14 @@ namespace Sakura.Core
         /// </summary>
         public static HashSet<TValue> GetClone<TValue>(this HashSet<TValue> hashset)
         {
-            HashSet<TValue> returnDictionary = new HashSet<TValue>();
+            HashSet<TValue> returnHashSet = new HashSet<TValue>();
 
             foreach (TValue t in hashset)
             {
-                TValue clonedValue = t;
-                returnDictionary.Add(clonedValue);
+                returnHashSet.Add(t);
             }
 
-            return returnDictionary;
+            return returnHashSet;
         }
     }
 }

@@ -8,11 +8,10 @@ namespace Sakura.Core
 
             // The whole hours go in the first field and are never wrapped at 24, so 90061 seconds
             // gives "25:01:01"; one digit is padded with a leading zero.
-            int mins = DoubleExtension.ToInt(System.Math.Truncate(t.TotalHours));
+            int hours = DoubleExtension.ToInt(System.Math.Truncate(t.TotalHours));
 
-            string formattedTimeString = string.Format("{0}:{1:D2}:{2:D2}", 
-                mins > 9 ? mins.ToString() : "0".GetStringWithAppend(mins.ToString()), t.Minutes,                       t.Seconds);
-            return formattedTimeString;
+            return string.Format("{0}:{1:D2}:{2:D2}", 
+                hours > 9 ? hours.ToString() : "0".GetStringWithAppend(hours.ToString()), t.Minutes,                       t.Seconds);
         }
     }
 }

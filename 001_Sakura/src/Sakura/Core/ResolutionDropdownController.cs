@@ -56,16 +56,12 @@ namespace Sakura.Core
 
             _thisDropDown.ClearOptions();
 
-            Vector2 newOption;
-
             // The list shown follows usingFullscreen as read at the top. After a mode change this
             // method must run again.
-            foreach (Vector2 element in usingFullscreen ?
+            foreach (Vector2 newOption in usingFullscreen ?
                 Singleton<GameSettingsManager>.Instance.videoSettings.fullscreenResolutions :
                 Singleton<GameSettingsManager>.Instance.videoSettings.windowedResolutions)
             {
-                newOption = element;
-
                 StringBuilder newOptionValue = new StringBuilder();
 
                 newOptionValue.Append(newOption.x).ToString();

@@ -12,11 +12,8 @@ namespace Sakura.Core
         /// </summary>
         public static void SetVector2 (string key, Vector2 value)
         {
-            float valueX = value.x;
-            float valueY = value.y;
-
-            PlayerPrefs.SetFloat (key + "_V2_X", valueX);
-            PlayerPrefs.SetFloat (key + "_V2_Y", valueY);
+            PlayerPrefs.SetFloat (key + "_V2_X", value.x);
+            PlayerPrefs.SetFloat (key + "_V2_Y", value.y);
         }
 
         public static Vector2 GetVector2 (string key, Vector2 defaultValue)
@@ -40,13 +37,9 @@ namespace Sakura.Core
         /// </summary>
         public static void SetVector3 (string key, Vector3 value)
         {
-            float valueX = value.x;
-            float valueY = value.y;
-            float valueZ = value.z;
-
-            PlayerPrefs.SetFloat (key + "_V3_X", valueX);
-            PlayerPrefs.SetFloat (key + "_V3_Y", valueY);
-            PlayerPrefs.SetFloat (key + "_V3_Z", valueZ);
+            PlayerPrefs.SetFloat (key + "_V3_X", value.x);
+            PlayerPrefs.SetFloat (key + "_V3_Y", value.y);
+            PlayerPrefs.SetFloat (key + "_V3_Z", value.z);
         }
 
         public static Vector3 GetVector3 (string key, Vector3 defaultValue)

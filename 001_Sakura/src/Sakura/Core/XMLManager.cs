@@ -84,7 +84,7 @@ namespace Sakura.Core
                 }
             }
 
-            return loadedData as XMLDataType;
+            return loadedData;
         }
 
         /// <summary>

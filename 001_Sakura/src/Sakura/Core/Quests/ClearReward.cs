@@ -176,8 +176,7 @@ namespace Sakura.Core.Quests
         private void ApplyBoolChanges_NegateValue()
         {
             // Negation ignores _fieldType and both operand fields.
-            bool newFlag = !_boolToChange.LocalValue;
-            _boolToChange.LocalValue = newFlag;
+            _boolToChange.LocalValue = !_boolToChange.LocalValue;
         }
         private void ApplyBoolChanges_SetValue()
         {

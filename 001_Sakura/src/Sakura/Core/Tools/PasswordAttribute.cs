@@ -13,7 +13,7 @@ namespace Sakura.Core.Tools
         /// <summary>
         /// Equals int.MaxValue, so by default there is no practical upper length limit.
         /// </summary>
-        public int maxLength = 2147483647;
+        public int maxLength = int.MaxValue;
 
         #endregion
 
