@@ -3,12 +3,12 @@ using UnityEngine;
 namespace CydaLin
 {
     /// <summary>
-    ///団 Extension methods of CydaLin.
+    /// Extension methods of CydaLin.
     /// </summary>
     public static class Extensions
     {
         /// <summary>
-        ///団 The object's component of type T, added first if it has none.
+        /// The object's component of type T, added first if it has none.
         /// </summary>
         public static T SafeGetComponent<T>(this GameObject gameObject) where T : Component
         {

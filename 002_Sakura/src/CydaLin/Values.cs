@@ -4,7 +4,7 @@ using UnityEngine;
 namespace CydaLin
 {
     /// <summary>
-    ///団 The basic value types a <see cref="UnionValue"/> can hold.
+    /// The basic value types a <see cref="UnionValue"/> can hold.
     /// </summary>
     public enum BasicValueTypes
     {
@@ -19,8 +19,8 @@ namespace CydaLin
     }
 
     /// <summary>
-    ///団 A value of one of the <see cref="BasicValueTypes"/>, stored in four floats laid out as a
-    ///団 Vector4 (a bool or an int is kept in x).
+    /// A value of one of the <see cref="BasicValueTypes"/>, stored in four floats laid out as a
+    /// Vector4 (a bool or an int is kept in x).
     /// </summary>
     [Serializable]
     public struct UnionValue
@@ -32,7 +32,7 @@ namespace CydaLin
     }
 
     /// <summary>
-    ///団 A range of values from min to max.
+    /// A range of values from min to max.
     /// </summary>
     [Serializable]
     public struct Range
@@ -42,7 +42,7 @@ namespace CydaLin
     }
 
     /// <summary>
-    ///団 Base of CydaLin's scriptable assets that have their own inspector.
+    /// Base of CydaLin's scriptable assets that have their own inspector.
     /// </summary>
     public class ScriptableAssetWithEditor : ScriptableObject
     {

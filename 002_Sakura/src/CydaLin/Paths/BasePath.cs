@@ -4,16 +4,16 @@ using UnityEngine;
 namespace CydaLin.Paths
 {
     /// <summary>
-    ///団 A curve through points kept in the local space of its object, so it moves with it. It is
-    ///団 walked by distance: <see cref="length"/> and the points at a distance are measured on a
-    ///団 table of samples that is rebuilt whenever the points change.
+    /// A curve through points kept in the local space of its object, so it moves with it. It is
+    /// walked by distance: <see cref="length"/> and the points at a distance are measured on a
+    /// table of samples that is rebuilt whenever the points change.
     /// </summary>
     public abstract class BasePath : MonoBehaviour
     {
         private const int SAMPLES_PER_SEGMENT = 24;
 
         /// <summary>
-        ///団 The points the curve is built from, in local space.
+        /// The points the curve is built from, in local space.
         /// </summary>
         [SerializeField]
         protected List<Vector3> points = new List<Vector3>();
@@ -23,17 +23,17 @@ namespace CydaLin.Paths
         private readonly List<float> _distances = new List<float>();
 
         /// <summary>
-        ///団 Number of curve segments the points make.
+        /// Number of curve segments the points make.
         /// </summary>
         protected abstract int SegmentCount { get; }
 
         /// <summary>
-        ///団 The local point at t (0..1) along a segment.
+        /// The local point at t (0..1) along a segment.
         /// </summary>
         protected abstract Vector3 Evaluate(int segment, float t);
 
         /// <summary>
-        ///団 Length of the curve in local units.
+        /// Length of the curve in local units.
         /// </summary>
         public float length
         {
@@ -50,7 +50,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 Stores world positions as local points of this object.
+        /// Stores world positions as local points of this object.
         /// </summary>
         public void SetWorldPoints(params Vector3[] worldPoints)
         {
@@ -62,7 +62,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 World position at a distance from the start, clamped to 0..length.
+        /// World position at a distance from the start, clamped to 0..length.
         /// </summary>
         public Vector3 GetPointAtDistance(float distance)
         {
@@ -70,7 +70,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 World direction of the curve at a distance (zero for an empty path).
+        /// World direction of the curve at a distance (zero for an empty path).
         /// </summary>
         public Vector3 GetTangentAtDistance(float distance)
         {
@@ -101,7 +101,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 Rebuilds the table of samples and their distances from the start when the points changed.
+        /// Rebuilds the table of samples and their distances from the start when the points changed.
         /// </summary>
         private void Refresh()
         {

@@ -3,9 +3,9 @@ using UnityEngine;
 namespace CydaLin.Paths
 {
     /// <summary>
-    ///団 A Bezier path: two points make a line, three a quadratic curve, 3n + 1 points n cubic
-    ///団 curves joined end to end (anchor, control, control, anchor, ...); any other count is a
-    ///団 line through every point.
+    /// A Bezier path: two points make a line, three a quadratic curve, 3n + 1 points n cubic
+    /// curves joined end to end (anchor, control, control, anchor, ...); any other count is a
+    /// line through every point.
     /// </summary>
     public class BezierPath : BasePath
     {
@@ -30,7 +30,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 De Casteljau's construction on the segment's points.
+        /// De Casteljau's construction on the segment's points.
         /// </summary>
         protected override Vector3 Evaluate(int segment, float t)
         {

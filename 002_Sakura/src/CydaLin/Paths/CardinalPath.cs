@@ -3,8 +3,8 @@ using UnityEngine;
 namespace CydaLin.Paths
 {
     /// <summary>
-    ///団 A cardinal spline that passes through every node; a tension of 0 is a Catmull-Rom spline,
-    ///団 1 gives straight lines between the nodes.
+    /// A cardinal spline that passes through every node; a tension of 0 is a Catmull-Rom spline,
+    /// 1 gives straight lines between the nodes.
     /// </summary>
     public class CardinalPath : BasePath
     {
@@ -20,7 +20,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 Replaces the nodes (local space).
+        /// Replaces the nodes (local space).
         /// </summary>
         public void SetNodes(Vector3[] nodes)
         {
@@ -28,8 +28,8 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 Cubic Hermite curve between two nodes with the cardinal tangents; the end nodes are
-        ///団 repeated to give the first and last tangents.
+        /// Cubic Hermite curve between two nodes with the cardinal tangents; the end nodes are
+        /// repeated to give the first and last tangents.
         /// </summary>
         protected override Vector3 Evaluate(int segment, float t)
         {

@@ -3,17 +3,17 @@ using UnityEngine;
 namespace CydaLin.Paths
 {
     /// <summary>
-    ///団 Places its object on a path at a distance from the path's start.
+    /// Places its object on a path at a distance from the path's start.
     /// </summary>
     public class MoveAlongPath : MonoBehaviour
     {
         /// <summary>
-        ///団 The path followed; with none, the object is left where it is.
+        /// The path followed; with none, the object is left where it is.
         /// </summary>
         public BasePath path;
 
         /// <summary>
-        ///団 Whether the object is turned along the path.
+        /// Whether the object is turned along the path.
         /// </summary>
         public RotationOrientation rotationOrientation = RotationOrientation.Free;
 
@@ -21,7 +21,7 @@ namespace CydaLin.Paths
         private float _distance;
 
         /// <summary>
-        ///団 Distance from the path's start; setting it places the object at once.
+        /// Distance from the path's start; setting it places the object at once.
         /// </summary>
         public virtual float distance
         {
@@ -37,7 +37,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 Puts the object at the current distance on the path.
+        /// Puts the object at the current distance on the path.
         /// </summary>
         protected void Place()
         {
@@ -58,7 +58,7 @@ namespace CydaLin.Paths
         }
 
         /// <summary>
-        ///団 Sets the distance without placing the object.
+        /// Sets the distance without placing the object.
         /// </summary>
         protected void SetDistanceOnly(float value)
         {

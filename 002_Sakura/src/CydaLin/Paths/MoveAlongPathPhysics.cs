@@ -3,23 +3,23 @@ using UnityEngine;
 namespace CydaLin.Paths
 {
     /// <summary>
-    ///団 Moves its object along the path as a body pushed by <see cref="force"/>: only the part of
-    ///団 the force along the path accelerates it, and it stops dead at either end.
+    /// Moves its object along the path as a body pushed by <see cref="force"/>: only the part of
+    /// the force along the path accelerates it, and it stops dead at either end.
     /// </summary>
     public class MoveAlongPathPhysics : MoveAlongPath
     {
         /// <summary>
-        ///団 World force applied this frame (for example gravity plus a drag toward the cursor).
+        /// World force applied this frame (for example gravity plus a drag toward the cursor).
         /// </summary>
         public Vector3 force;
 
         /// <summary>
-        ///団 Fraction of the speed lost per second.
+        /// Fraction of the speed lost per second.
         /// </summary>
         private const float DAMPING = 0.1f;
 
         /// <summary>
-        ///団 Current speed along the path (negative toward the start).
+        /// Current speed along the path (negative toward the start).
         /// </summary>
         private float speed;
 

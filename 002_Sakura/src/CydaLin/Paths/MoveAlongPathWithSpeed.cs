@@ -3,22 +3,22 @@ using UnityEngine;
 namespace CydaLin.Paths
 {
     /// <summary>
-    ///団 Moves its object along the path while <see cref="move"/> is set, covering the whole path in
-    ///団 <see cref="transitionTime"/> seconds, forward or backward, and stopping at the end.
+    /// Moves its object along the path while <see cref="move"/> is set, covering the whole path in
+    /// <see cref="transitionTime"/> seconds, forward or backward, and stopping at the end.
     /// </summary>
     public class MoveAlongPathWithSpeed : MoveAlongPath
     {
         public bool move;
         public bool moveBackwards;
         /// <summary>
-        ///団 Seconds to cover the whole path; 0 or less jumps to the end.
+        /// Seconds to cover the whole path; 0 or less jumps to the end.
         /// </summary>
         public float transitionTime = 1f;
         public UpdateMode updateMode = UpdateMode.Update;
         public TimeMode timeMode = TimeMode.Normal;
 
         /// <summary>
-        ///団 Setting it places the object only while <see cref="move"/> is set.
+        /// Setting it places the object only while <see cref="move"/> is set.
         /// </summary>
         public override float distance
         {

@@ -1,16 +1,16 @@
 namespace CydaLin.Tween
 {
     /// <summary>
-    ///団 How will this tween determine the current value
+    /// How will this tween determine the current value
     /// </summary>
     public enum ColorMode
     {
         /// <summary>
-        ///団 This value will pass from <see cref="F:CydaLin.Tween.TweenClipColor.from"/> to <see cref="F:CydaLin.Tween.TweenClipColor.to"/>.
+        /// This value will pass from <see cref="F:CydaLin.Tween.TweenClipColor.from"/> to <see cref="F:CydaLin.Tween.TweenClipColor.to"/>.
         /// </summary>
         FromTo,
         /// <summary>
-        ///団 The color properties of this tween.
+        /// The color properties of this tween.
         /// </summary>
         Gradient
     }

@@ -1,20 +1,20 @@
 namespace CydaLin.Tween
 {
     /// <summary>
-    ///団 How will this tween determines the target material(s).
+    /// How will this tween determines the target material(s).
     /// </summary>
     public enum MaterialType
     {
         /// <summary>
-        ///団 This tween will animate a specific material.
+        /// This tween will animate a specific material.
         /// </summary>
         Specified,
         /// <summary>
-        ///団 Each material of each renderer will be cloned at <see cref="M:CydaLin.Tween.TweenPlayer.Awake"/>.
+        /// Each material of each renderer will be cloned at <see cref="M:CydaLin.Tween.TweenPlayer.Awake"/>.
         /// </summary>
         RendererUnique,
         /// <summary>
-        ///団 Each material of each renderer will be animated. This mode will create material instances at <see cref="M:CydaLin.Tween.TweenPlayer.Awake"/>.
+        /// Each material of each renderer will be animated. This mode will create material instances at <see cref="M:CydaLin.Tween.TweenPlayer.Awake"/>.
         /// </summary>
         RendererShared
     }

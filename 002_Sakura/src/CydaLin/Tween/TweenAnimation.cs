@@ -3,9 +3,9 @@ using UnityEngine;
 namespace CydaLin.Tween.Tweener
 {
     /// <summary>
-    ///団 One animation played by a <see cref="CydaLin.Tween.TweenPlayer"/>: the player records the
-    ///団 animated state when it wakes, tweens it with a factor from 0 (start) to 1 (end) and can
-    ///団 restore the recorded state. A disabled animation is not tweened.
+    /// One animation played by a <see cref="CydaLin.Tween.TweenPlayer"/>: the player records the
+    /// animated state when it wakes, tweens it with a factor from 0 (start) to 1 (end) and can
+    /// restore the recorded state. A disabled animation is not tweened.
     /// </summary>
     public abstract class TweenAnimation : MonoBehaviour
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace CydaLin.Tween
 {
     /// <summary>
-    ///団 Tweens a float value, <see cref="current"/>, from <see cref="from"/> to <see cref="to"/>.
+    /// Tweens a float value, <see cref="current"/>, from <see cref="from"/> to <see cref="to"/>.
     /// </summary>
     public abstract class TweenFloat : TweenAnimation
     {
@@ -14,7 +14,7 @@ namespace CydaLin.Tween
         private float _recorded;
 
         /// <summary>
-        ///団 The animated value.
+        /// The animated value.
         /// </summary>
         public abstract float current { get; set; }
 

@@ -5,54 +5,54 @@ using UnityEngine;
 namespace CydaLin.Tween
 {
     /// <summary>
-    ///団 This enum type defines the extra time bahavior of a tween.
+    /// This enum type defines the extra time bahavior of a tween.
     /// </summary>
     public enum PlayMode
     {
         /// <summary>
-        ///団 Play this tween forever until it was stopped by code.
+        /// Play this tween forever until it was stopped by code.
         /// </summary>
         PlayForever = 0,
         /// <summary>
-        ///団 Play this tween until time is greater than <see cref="F:CydaLin.Tween.TweenClip.end"/>.
+        /// Play this tween until time is greater than <see cref="F:CydaLin.Tween.TweenClip.end"/>.
         /// </summary>
         StopWhenForwardToEnding = 1,
         /// <summary>
-        ///団 Play this tween until time is less than <see cref="F:CydaLin.Tween.TweenClip.begin"/>.
+        /// Play this tween until time is less than <see cref="F:CydaLin.Tween.TweenClip.begin"/>.
         /// </summary>
         StopWhenBackToBeginning = 2,
         /// <summary>
-        ///団 Boths are true.
+        /// Boths are true.
         /// </summary>
         BothStop = 3
     }
     /// <summary>
-    ///団 This enum type defines the time bahavior of a tween.
+    /// This enum type defines the time bahavior of a tween.
     /// </summary>
     /// <seealso cref="P:CydaLin.Tween.TweenClip.wrapMode"/>
     public enum WrapMode
     {
         /// <summary>
         /// <para>
-        ///団 Clamp time &lt; <b>TweenClip.begin</b> to time = <b>TweenClip.begin</b>.
+        /// Clamp time &lt; <b>TweenClip.begin</b> to time = <b>TweenClip.begin</b>.
         /// </para>
         /// <para>
-        ///団 Clamp time &gt; <b>TweenClip.end</b> to time = <b>TweenClip.end</b>.
+        /// Clamp time &gt; <b>TweenClip.end</b> to time = <b>TweenClip.end</b>.
         /// </para>
         /// </summary>
         Clamp,
         /// <summary>
         /// <para>
-        ///団 Clamp time &lt; <b>TweenClip.begin</b> to time = (<b>TweenClip.end</b> - <b>TweenClip.begin</b>) % time.
+        /// Clamp time &lt; <b>TweenClip.begin</b> to time = (<b>TweenClip.end</b> - <b>TweenClip.begin</b>) % time.
         /// </para>
         /// <para>
-        ///団 Clamp time &gt; <b>TweenClip.end</b> to time = time % (<b>TweenClip.end</b> - <b>TweenClip.begin</b>).
+        /// Clamp time &gt; <b>TweenClip.end</b> to time = time % (<b>TweenClip.end</b> - <b>TweenClip.begin</b>).
         /// </para>
         /// </summary>
         Loop,
         /// <summary>
         /// <para>
-        ///団 Repeat backward and forward between time <b>TweenClip.begin</b> and time <b>TweenClip.end</b>, modulo <b>end * 2</b>.
+        /// Repeat backward and forward between time <b>TweenClip.begin</b> and time <b>TweenClip.end</b>, modulo <b>end * 2</b>.
         /// </para>
         /// </summary>
         PingPong
@@ -62,10 +62,10 @@ namespace CydaLin.Tween
 namespace CydaLin.Tween
 {
     /// <summary>
-    ///団 Plays its <see cref="Tweener.TweenAnimation"/>s (those listed, else those on its object)
-    ///団 over <see cref="duration"/> seconds while enabled: the time runs at <see cref="speed"/>
-    ///団 (backward when negative), is wrapped by <see cref="wrapMode"/>, and <see cref="playMode"/>
-    ///団 says when the player disables itself.
+    /// Plays its <see cref="Tweener.TweenAnimation"/>s (those listed, else those on its object)
+    /// over <see cref="duration"/> seconds while enabled: the time runs at <see cref="speed"/>
+    /// (backward when negative), is wrapped by <see cref="wrapMode"/>, and <see cref="playMode"/>
+    /// says when the player disables itself.
     /// </summary>
     public class TweenPlayer : MonoBehaviour
     {
@@ -77,12 +77,12 @@ namespace CydaLin.Tween
         public TimeMode timeMode = TimeMode.Normal;
 
         /// <summary>
-        ///団 Seconds played, before wrapping.
+        /// Seconds played, before wrapping.
         /// </summary>
         public float time;
 
         /// <summary>
-        ///団 Each animation records its state at Awake.
+        /// Each animation records its state at Awake.
         /// </summary>
         private void Awake()
         {
@@ -97,7 +97,7 @@ namespace CydaLin.Tween
         }
 
         /// <summary>
-        ///団 Puts every animation back in its recorded state.
+        /// Puts every animation back in its recorded state.
         /// </summary>
         public void Restore()
         {
@@ -139,7 +139,7 @@ namespace CydaLin.Tween
         }
 
         /// <summary>
-        ///団 The time within 0..duration as <see cref="wrapMode"/> says.
+        /// The time within 0..duration as <see cref="wrapMode"/> says.
         /// </summary>
         private float Wrap(float t)
         {
