@@ -15,7 +15,7 @@ public class BackgroundParticlesManager : Sakura.Core.CustomMonoBehaviour
     [SerializeField]
     private GameObject triangles;
 
-    private void OnBGMIndexChanged(object sender, Sakura.Core.ValueChangedEventArgs<int> args)
+    private void OnSelectedBackgroundChanged(object sender, Sakura.Core.ValueChangedEventArgs<int> args)
     {
         ChangeActiveBackground(args.newValue);
     }
@@ -59,12 +59,12 @@ public class BackgroundParticlesManager : Sakura.Core.CustomMonoBehaviour
     /// </summary>
     private void Start() 
     {       
-        _selectedActiveBackground.Instance.ValueHasChanged += OnBGMIndexChanged;
+        _selectedActiveBackground.Instance.ValueHasChanged += OnSelectedBackgroundChanged;
         ChangeActiveBackground(_selectedActiveBackground.LocalValue);
     }
 
     private void OnDestroy()
     {
-        _selectedActiveBackground.Instance.ValueHasChanged -= OnBGMIndexChanged;
+        _selectedActiveBackground.Instance.ValueHasChanged -= OnSelectedBackgroundChanged;
     }
 }

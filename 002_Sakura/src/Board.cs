@@ -163,14 +163,14 @@ public class Board : APooledObject
             // Empty holes are skipped, and piece types other than Blue or Red are not counted.
             int blueCount = 0;
             int redCount = 0;
-            foreach (BoardHole board in boardHoles)
+            foreach (BoardHole hole in boardHoles)
             {
-                if (board.currentPEGPiece == null)
+                if (hole.currentPEGPiece == null)
                     continue;
 
-                if (board.currentPEGPiece.pieceType == PEGPiece.PieceType.Blue)
+                if (hole.currentPEGPiece.pieceType == PEGPiece.PieceType.Blue)
                     ++blueCount;
-                else if (board.currentPEGPiece.pieceType == PEGPiece.PieceType.Red)
+                else if (hole.currentPEGPiece.pieceType == PEGPiece.PieceType.Red)
                     ++redCount;
             }
             // A level is cleared when exactly one red and one blue piece remain, or exactly one
@@ -194,10 +194,10 @@ public class Board : APooledObject
     /// </summary>
     public BoardHole FindHoleWithID(int idToFind)
     {
-        foreach (BoardHole board in boardHoles)
+        foreach (BoardHole hole in boardHoles)
         {
-            if (board.id == idToFind)
-                return board;
+            if (hole.id == idToFind)
+                return hole;
         }
         return null;
     }
@@ -354,14 +354,14 @@ public class Board : APooledObject
     {
         int blueCount = 0;
         int redCount = 0;
-        foreach (BoardHole board in boardHoles)
+        foreach (BoardHole hole in boardHoles)
         {
-            if (board.currentPEGPiece == null)
+            if (hole.currentPEGPiece == null)
                 continue;
 
-            if (board.currentPEGPiece.pieceType == PEGPiece.PieceType.Blue)
+            if (hole.currentPEGPiece.pieceType == PEGPiece.PieceType.Blue)
                 ++blueCount;
-            else if (board.currentPEGPiece.pieceType == PEGPiece.PieceType.Red)
+            else if (hole.currentPEGPiece.pieceType == PEGPiece.PieceType.Red)
                 ++redCount;
         }
         // With no red pieces, including a board with no pieces at all, the board counts as

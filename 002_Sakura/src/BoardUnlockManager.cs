@@ -91,23 +91,23 @@ public class BoardUnlockManager : Singleton<BoardUnlockManager>
 
         // Finds the board that just got unlocked: the one before the first still-locked entry, or
         // the last board when none remain locked.
-        int currentlyLockedBoard = -1;
+        int unlockedBoardIndex = -1;
         for (int a = 1; a < _boardsToUnlock.Count; a++)
         {
             BoardUnlockInformation information = _boardsToUnlock[a];
             if (information.hasBoardBeenUnlocked.LocalValue == false)
             {
-                currentlyLockedBoard = a - 1;
+                unlockedBoardIndex = a - 1;
                 break;
             }
         }
-        if (currentlyLockedBoard == -1) currentlyLockedBoard = _boardsToUnlock.Count - 1;
+        if (unlockedBoardIndex == -1) unlockedBoardIndex = _boardsToUnlock.Count - 1;
 
         _visibleLock.RunUnlockAnimation(playSE: true);
         yield return Timing.WaitForSeconds(4.5f);
 
         // Reveals the unlocked board's pieces one by one, 0.15 s apart, with a sound for each.
-        foreach (KeyValuePair<int, DisplayPEGPiece> pegPiece in MenuBoardSelection.Instance.GetBoardInformation(_boardsToUnlock[currentlyLockedBoard].board).spawnedPEGPieces)
+        foreach (KeyValuePair<int, DisplayPEGPiece> pegPiece in MenuBoardSelection.Instance.GetBoardInformation(_boardsToUnlock[unlockedBoardIndex].board).spawnedPEGPieces)
         {
             pegPiece.Value.gameObject.SetActive(true);
             _pegPieceAppearSE.Play(_thisAudioSource);
@@ -115,7 +115,7 @@ public class BoardUnlockManager : Singleton<BoardUnlockManager>
         }
 
         // Nothing left to unlock after the last board, so no next lock is set up.
-        if (currentlyLockedBoard == _boardsToUnlock.Count - 1)
+        if (unlockedBoardIndex == _boardsToUnlock.Count - 1)
         {
             UIHelper.Instance.areInteractablesLocked.LocalValue = false;
             yield break;
@@ -135,11 +135,11 @@ public class BoardUnlockManager : Singleton<BoardUnlockManager>
         SetInitialLocks(true);
         // Moves the spare lock's sprite 100 units up while its Unlock animation plays, then back
         // down after 2 s, so the reset happens off screen.
-        _invisibleLock.SetLockPosition(new Vector3(0, 100f, 0));
+        _invisibleLock.OffsetLockPosition(new Vector3(0, 100f, 0));
         _invisibleLock.SetLockTrigger("Unlock");
 
         yield return Timing.WaitForSeconds(2f);
-        _invisibleLock.SetLockPosition(new Vector3(0, -100, 0));
+        _invisibleLock.OffsetLockPosition(new Vector3(0, -100, 0));
 
         UIHelper.Instance.areInteractablesLocked.LocalValue = false;
     }

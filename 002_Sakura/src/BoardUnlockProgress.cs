@@ -32,7 +32,7 @@ public class BoardUnlockProgress : MonoBehaviour
     /// Adds to the current position rather than setting it, so calls must be paired, e.g. +100 then
     /// -100.
     /// </summary>
-    public void SetLockPosition(Vector3 toAdd)
+    public void OffsetLockPosition(Vector3 toAdd)
     {
         _lockSprite.transform.position += toAdd;
     }
@@ -93,9 +93,9 @@ public class BoardUnlockProgress : MonoBehaviour
         yield return Timing.WaitUntilDone(toWait);
         float elapsedTime = 0f;
         Color startLegendColor = _progressLegendGraphic.color;
-        Color transparentLegend = startLegendColor.GetColorWithNewAlpha((invert) ? 1f : 0f);
+        Color targetLegendColor = startLegendColor.GetColorWithNewAlpha((invert) ? 1f : 0f);
         Color startTextColor = _unlockProgress.thisTextMeshProUGUI.color;
-        Color transparentText = startTextColor.GetColorWithNewAlpha((invert) ? 1f : 0f);
+        Color targetTextColor = startTextColor.GetColorWithNewAlpha((invert) ? 1f : 0f);
 
         // White is only a placeholder; it is never applied when there is no board image.
         Color startBoardColor = (_lockedBoardImage != null) ? _lockedBoardImage.color : Color.white;
@@ -104,8 +104,8 @@ public class BoardUnlockProgress : MonoBehaviour
         float movementTime = _settings.legendAndWordsFadeTime;
         while (elapsedTime < movementTime)
         {
-            _progressLegendGraphic.color = Color.Lerp(startLegendColor, transparentLegend, elapsedTime / movementTime);
-            _unlockProgress.thisTextMeshProUGUI.color = Color.Lerp(startTextColor, transparentText, elapsedTime / movementTime);
+            _progressLegendGraphic.color = Color.Lerp(startLegendColor, targetLegendColor, elapsedTime / movementTime);
+            _unlockProgress.thisTextMeshProUGUI.color = Color.Lerp(startTextColor, targetTextColor, elapsedTime / movementTime);
             if (_lockedBoardImage != null) _lockedBoardImage.color = Color.Lerp(startBoardColor, boardColor, elapsedTime / movementTime);
 
             elapsedTime += Time.deltaTime;

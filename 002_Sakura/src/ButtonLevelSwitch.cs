@@ -106,7 +106,7 @@ public class ButtonLevelSwitch : SakuraButton
         _changeButtonStateImmediately.LocalValue = true;
         Singleton<MovementManager>.Instance.lastMovedPiecePosition = null;
         // Stops any pending automatic selection from the previous level.
-        Timing.KillCoroutines("MovementManager_AUTO_SELECT");
+        Timing.KillCoroutines(MovementManager.ATTEMPT_TO_AUTO_SELECT_LAST_PIECE);
 
         switch (_buttonType)
         {

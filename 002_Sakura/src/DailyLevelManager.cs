@@ -77,8 +77,7 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
 
         for (int i = 0; i < dailyInformation.cachedDailyLevels.Count; i++)
         {
-            var tempCachedInformation = dailyInformation.cachedDailyLevels[i];
-            if (tempCachedInformation.HasBeenInitialized)
+            if (dailyInformation.cachedDailyLevels[i].HasBeenInitialized)
             {
                 continue;
             }
@@ -324,7 +323,7 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
     {
         _lastDayPlayed.LocalValue = CommonlyUsedStrings.DateTimeNow;
         ResetDailyProgress();
-        InitializeAllChachedLevelsAsNull();
+        InitializeAllCachedLevelsAsNull();
         AttemptToGenerateAllDailyLevels();
     }
 
@@ -356,19 +355,19 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
     private void AttemptToGenerateAllDailyLevels()
     {
         // All coroutines share a tag so GetDailyLevel can kill the whole chain.
-        var backroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyCircleBoard, 
+        var backgroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyCircleBoard, 
             Timing.RunCoroutine(IEEmpty(), GENERATING_LEVEL_COROUTINE_TAG)), GENERATING_LEVEL_COROUTINE_TAG);
 
-        backroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyDDiamondBoard, backroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
+        backgroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyDDiamondBoard, backgroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
 
-        backroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyHexagonBoard, backroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
+        backgroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyHexagonBoard, backgroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
 
-        backroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyCrossBoard, backroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
+        backgroundGenerationHandle = Timing.RunCoroutine(IEGraduallyGenerateLevels(_dailyCrossBoard, backgroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
 
-        Timing.RunCoroutine(SaveWhenDone(backroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
+        Timing.RunCoroutine(SaveWhenDone(backgroundGenerationHandle), GENERATING_LEVEL_COROUTINE_TAG);
     }
 
-    private void InitializeChachedLevelsAsNull(DailyLevelBoardInformation dailyInformation)
+    private void InitializeCachedLevelsAsNull(DailyLevelBoardInformation dailyInformation)
     {
         dailyInformation.cachedDailyLevels = new List<CachedDailyLevel>();
 
@@ -379,12 +378,12 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
         }
     }
 
-    private void InitializeAllChachedLevelsAsNull()
+    private void InitializeAllCachedLevelsAsNull()
     {
-        InitializeChachedLevelsAsNull(_dailyCircleBoard);
-        InitializeChachedLevelsAsNull(_dailyDDiamondBoard);
-        InitializeChachedLevelsAsNull(_dailyHexagonBoard);
-        InitializeChachedLevelsAsNull(_dailyCrossBoard);
+        InitializeCachedLevelsAsNull(_dailyCircleBoard);
+        InitializeCachedLevelsAsNull(_dailyDDiamondBoard);
+        InitializeCachedLevelsAsNull(_dailyHexagonBoard);
+        InitializeCachedLevelsAsNull(_dailyCrossBoard);
     }
     #endregion
 
@@ -395,7 +394,7 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
     /// </summary>
     private void LoadCachedLevels()
     {
-        InitializeAllChachedLevelsAsNull();
+        InitializeAllCachedLevelsAsNull();
 
         LoadCachedLevelsFromBoard(_dailyCircleBoard);
 
@@ -422,18 +421,18 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
     #region Saving Stage
     private void SaveCachedLevels()
     {
-        SaveChachedLevelsFromBoard(_dailyCircleBoard);
+        SaveCachedLevelsFromBoard(_dailyCircleBoard);
 
-        SaveChachedLevelsFromBoard(_dailyDDiamondBoard);
+        SaveCachedLevelsFromBoard(_dailyDDiamondBoard);
 
-        SaveChachedLevelsFromBoard(_dailyHexagonBoard);
+        SaveCachedLevelsFromBoard(_dailyHexagonBoard);
 
-        SaveChachedLevelsFromBoard(_dailyCrossBoard);
+        SaveCachedLevelsFromBoard(_dailyCrossBoard);
 
         SakuraVariableManager.Instance.SavePersistentValues();
     }
 
-    private void SaveChachedLevelsFromBoard(DailyLevelBoardInformation dailyInformation)
+    private void SaveCachedLevelsFromBoard(DailyLevelBoardInformation dailyInformation)
     {
         // Saving an uninitialized slot reads null LevelPieces and throws; only SaveWhenDone calls
         // this, after generation.
@@ -459,11 +458,11 @@ public class DailyLevelManager : Singleton<DailyLevelManager>
             return null;
         }
 
-        var dailyBoard = GetDailyInformation(boardType).cachedDailyLevels[levelIndex];
+        var dailyLevel = GetDailyInformation(boardType).cachedDailyLevels[levelIndex];
 
-        if (dailyBoard.HasBeenInitialized)
+        if (dailyLevel.HasBeenInitialized)
         {
-            return dailyBoard;
+            return dailyLevel;
         }
 
         // The background chain is stopped before the synchronous generation, then restarted for

@@ -136,9 +136,9 @@ public class GameManager : Singleton<GameManager> {
         if (IsAPieceMoving) {
             ResetPositions(false);
         } else {
-            foreach (BoardHole piece in loadedLevelBoard.boardHoles) {
-                if (piece.currentPEGPiece != null) {
-                    piece.currentPEGPiece.transform.position = piece.currentPEGPiece.initialPosition;
+            foreach (BoardHole hole in loadedLevelBoard.boardHoles) {
+                if (hole.currentPEGPiece != null) {
+                    hole.currentPEGPiece.transform.position = hole.currentPEGPiece.initialPosition;
                     DiscardPileManager.Instance.discardedPieces.Clear();
                 }
             }
@@ -209,12 +209,10 @@ public class GameManager : Singleton<GameManager> {
 			if (loadedBoardProgress.LocalValue[_loadedLevelIndex.LocalValue].Equals('X')) {
 				loadedBoardProgress.LocalValue = loadedBoardProgress.LocalValue.GetStringWithReplacedChar(_loadedLevelIndex.LocalValue, 'O');
                 if (isDailyLevel) {
-                    SakuraInt ce = _dailyLevelsCleared;
-                    ce.LocalValue++;
+                    _dailyLevelsCleared.LocalValue++;
                 }
                 else if (loadedLevelBoard.boardType != Board.BoardType.Line) {
-					SakuraInt ce = _levelsCleared;
-					ce.LocalValue++;
+					_levelsCleared.LocalValue++;
 				}
 				MenuBoardSelection.Instance.UpdateClearedLevels();
 			}

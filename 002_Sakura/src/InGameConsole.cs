@@ -427,7 +427,7 @@ public class InGameConsole : CustomMonoBehaviour
     /// </summary>
     private void AddLogToContainer(DeviceLogUI prefab, string text)
     {
-        DeviceLogUI log = (DeviceLogUI)Instantiate(prefab);
+        DeviceLogUI log = Instantiate(prefab);
         log.textUI.text = text;
         log.transform.SetParent(logContainer.transform);
         log.transform.localScale = Vector3.one;
@@ -469,9 +469,7 @@ public class InGameConsole : CustomMonoBehaviour
     /// </summary>
     private string ColourToHex(Color32 color)
     {
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     #endregion
@@ -565,18 +563,18 @@ public class InGameConsole : CustomMonoBehaviour
 
         try
         {
-            int _index = 0;
+            int achievementIndex = 0;
             // An empty list would make the range 0 to -1, so the Count > 0 check below is needed
             // before the range is used.
-            RangedInt index = new RangedInt(0, Singleton<AchievementManager>.Instance.preLoadedAchievements.Count - 1);
-            if (int.TryParse(args[1], out _index) && Singleton<AchievementManager>.Instance.preLoadedAchievements.Count > 0)
+            RangedInt validIndexRange = new RangedInt(0, Singleton<AchievementManager>.Instance.preLoadedAchievements.Count - 1);
+            if (int.TryParse(args[1], out achievementIndex) && Singleton<AchievementManager>.Instance.preLoadedAchievements.Count > 0)
             {
-                if (_index < index.min || _index > index.max)
+                if (achievementIndex < validIndexRange.min || achievementIndex > validIndexRange.max)
                 {
                     return;
                 }
 
-                Singleton<PlatformManager>.Instance.Debug_ResetPlatformAchievement(_index);
+                Singleton<PlatformManager>.Instance.Debug_ResetPlatformAchievement(achievementIndex);
             }
         }
         catch (Exception e)
@@ -597,16 +595,16 @@ public class InGameConsole : CustomMonoBehaviour
 
         try
         {
-            int _index = 0;
-            RangedInt index = new RangedInt(0,  Singleton<AchievementManager>.Instance.preLoadedAchievements.Count - 1);
-            if (int.TryParse(args[1], out _index) && Singleton<AchievementManager>.Instance.preLoadedAchievements.Count > 0)
+            int achievementIndex = 0;
+            RangedInt validIndexRange = new RangedInt(0,  Singleton<AchievementManager>.Instance.preLoadedAchievements.Count - 1);
+            if (int.TryParse(args[1], out achievementIndex) && Singleton<AchievementManager>.Instance.preLoadedAchievements.Count > 0)
             {
-                if (_index < index.min || _index > index.max)
+                if (achievementIndex < validIndexRange.min || achievementIndex > validIndexRange.max)
                 {
                     return;
                 }
 
-                Singleton<PlatformManager>.Instance.Debug_UnlockPlatformAchievement(_index);
+                Singleton<PlatformManager>.Instance.Debug_UnlockPlatformAchievement(achievementIndex);
             }
         }
         catch (Exception e)

@@ -21,7 +21,7 @@ public class LevelNumbersHandler : CustomMonoBehaviour
     {
         // Killing by tag first stops an unfinished fade from fighting the new one over the same
         // colours.
-        AttemptToKillOldFadeCouroutines();
+        AttemptToKillOldFadeCoroutines();
 
         // Guarantees that the fades will always start from the current transparency, avoiding big problems or jumps on disappearing.
         foreach (var levelNumber in _levelNumbers)
@@ -40,12 +40,12 @@ public class LevelNumbersHandler : CustomMonoBehaviour
 
         // Shares the fade tag, so a Show started before this fires cancels it and the canvas stays
         // enabled.
-        Timing.RunCoroutine(DiableCanvasAfterTimer(BoardManager.Instance.settings.IntroTime), LEVEL_NUMBER_FADE_TAG);
+        Timing.RunCoroutine(DisableCanvasAfterTimer(BoardManager.Instance.settings.IntroTime), LEVEL_NUMBER_FADE_TAG);
     }
 
     public void ShowLevelNumbers()
     {
-        AttemptToKillOldFadeCouroutines();
+        AttemptToKillOldFadeCoroutines();
 
         // Guarantees that the fades will always start from the current transparency, avoiding big problems or jumps on disappearing.
         foreach (var levelNumber in _levelNumbers)
@@ -68,12 +68,12 @@ public class LevelNumbersHandler : CustomMonoBehaviour
     /// <summary>
     /// Kills every coroutine with the fade tag, including the pending canvas disable.
     /// </summary>
-    private void AttemptToKillOldFadeCouroutines()
+    private void AttemptToKillOldFadeCoroutines()
     {
         Timing.KillCoroutines(LEVEL_NUMBER_FADE_TAG);
     }
 
-    private IEnumerator<float> DiableCanvasAfterTimer(float amountOfSeconds)
+    private IEnumerator<float> DisableCanvasAfterTimer(float amountOfSeconds)
     {
         yield return Timing.WaitForSeconds(amountOfSeconds);
         _thisLevelNumberCanvas.enabled = false;

@@ -56,14 +56,14 @@ public class MovementManager : Singleton<MovementManager>
     public void UndoRequest()
     {
         // The selection path is kept only when the selected piece is the one about to move.
-        bool pathMustBeSelected = true;
+        bool deselectPiece = true;
         if (Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected != null
             && Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece != null
             && CanUndo)
         {
-            pathMustBeSelected = !_undoableMoves.Peek().movedPiece.Equals(Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece);
+            deselectPiece = !_undoableMoves.Peek().movedPiece.Equals(Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece);
         }
-        Singleton<GameManager>.Instance.ClearSelectionData(pathMustBeSelected);
+        Singleton<GameManager>.Instance.ClearSelectionData(deselectPiece);
         Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected = null;
 
         // Selection is cleared even when nothing can be undone.
@@ -85,14 +85,14 @@ public class MovementManager : Singleton<MovementManager>
 
     public void RedoRequest()
     {
-        bool pathMustBeSelected = true;
+        bool deselectPiece = true;
         if (Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected != null
             && Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece != null
             && CanRedo)
         {
-            pathMustBeSelected = !_redoableMoves.Peek().movedPiece.Equals(Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece);
+            deselectPiece = !_redoableMoves.Peek().movedPiece.Equals(Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected.currentPEGPiece);
         }
-        Singleton<GameManager>.Instance.ClearSelectionData(pathMustBeSelected);
+        Singleton<GameManager>.Instance.ClearSelectionData(deselectPiece);
         Singleton<GameManager>.Instance.loadedLevelBoard.currentlySelected = null;
 
         if (_redoableMoves.Count <= 0)

@@ -40,7 +40,7 @@ public class SettingsAnimationPreviewToggle : CustomMonoBehaviour
     /// Both speed settings land here; it only starts the preview when it is stopped and the object
     /// is active, so a running preview is left alone.
     /// </summary>
-    private void OnAnimationSpeeChange(object sender, ValueChangedEventArgs<int> args)
+    private void OnAnimationSpeedChange(object sender, ValueChangedEventArgs<int> args)
     {
         if (!_previewIsRunning && gameObject.activeSelf)
             TogglePreview();
@@ -102,15 +102,15 @@ public class SettingsAnimationPreviewToggle : CustomMonoBehaviour
         bool movementHints = _movementHints.LocalValue;
         _redHint.SetActive(movementHints);
         _blueHint.SetActive(movementHints);
-        _pegPieceSpeed.Instance.ValueHasChanged += OnAnimationSpeeChange;
-        _animationSpeed.Instance.ValueHasChanged += OnAnimationSpeeChange;
+        _pegPieceSpeed.Instance.ValueHasChanged += OnAnimationSpeedChange;
+        _animationSpeed.Instance.ValueHasChanged += OnAnimationSpeedChange;
         _movementHints.Instance.ValueHasChanged += OnMovementHintsChange;
     }
 
     private void OnDestroy()
     {
-        _pegPieceSpeed.Instance.ValueHasChanged -= OnAnimationSpeeChange;
-        _animationSpeed.Instance.ValueHasChanged -= OnAnimationSpeeChange;
+        _pegPieceSpeed.Instance.ValueHasChanged -= OnAnimationSpeedChange;
+        _animationSpeed.Instance.ValueHasChanged -= OnAnimationSpeedChange;
         _movementHints.Instance.ValueHasChanged -= OnMovementHintsChange;
     }
     #endregion

@@ -10,7 +10,7 @@ public class TouchRippleAnimation : APooledObject
 
     public float timer;
 
-    private float _initialTimer;
+    private float _remainingTime;
 
     private SpriteRenderer _spriteRenderer;
 
@@ -32,23 +32,22 @@ public class TouchRippleAnimation : APooledObject
     /// </summary>
     public IEnumerator<float> RippleAnimation()
     {
-        _initialTimer = timer;
+        _remainingTime = timer;
 
         gameObject.transform.localScale = Vector3.zero;
 
         Color newColor = initialColor;
         _spriteRenderer.color = newColor;
 
-        float timerCopy = _initialTimer;
+        float initialTime = _remainingTime;
 
-        while (_initialTimer >= 0f)
+        while (_remainingTime >= 0f)
         {
             // Lerping from the current scale gives an ease-out. timer is also the rate, so with
             // timer 2 at 60 fps each frame closes about 3% of the remaining gap.
-            Vector3 newSize = Vector3.Lerp(gameObject.transform.localScale, targetSize, timer * Time.deltaTime);
-            gameObject.transform.localScale = newSize;
+            gameObject.transform.localScale = Vector3.Lerp(gameObject.transform.localScale, targetSize, timer * Time.deltaTime);
 
-            if (_initialTimer <= timerCopy / 2f)
+            if (_remainingTime <= initialTime / 2f)
             {
                 // The second half uses 2.75 times the rate, so the fade to targetColor catches up
                 // before the time runs out.
@@ -61,7 +60,7 @@ public class TouchRippleAnimation : APooledObject
 
             _spriteRenderer.color = newColor;
 
-            _initialTimer -= Time.deltaTime;
+            _remainingTime -= Time.deltaTime;
 
             yield return Timing.WaitForOneFrame;
         }

@@ -47,10 +47,10 @@ namespace HutongGames.PlayMaker.Actions
             GameObject toMove = Fsm.GetOwnerDefaultTarget(gameObject);
             Animator animator = toMove.GetComponent<Animator>();
 
-            Timing.RunCoroutine(EMyCoroutine(toMove, animator));
+            Timing.RunCoroutine(EMovePiece(toMove, animator));
         }
 
-        IEnumerator<float> EMyCoroutine(GameObject toMove, Animator animator)
+        IEnumerator<float> EMovePiece(GameObject toMove, Animator animator)
         {
             // Read once here, so later changes to the FSM variable do not redirect a move already
             // in progress.

@@ -46,12 +46,12 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             GameObject toMove = Fsm.GetOwnerDefaultTarget(gameObject);
-            SkeletonAnimation animator = toMove.GetComponent<SkeletonAnimation>();
+            SkeletonAnimation skeletonAnimation = toMove.GetComponent<SkeletonAnimation>();
 
-            Timing.RunCoroutine(EMyCoroutine(toMove, animator));
+            Timing.RunCoroutine(EMoveLetter(toMove, skeletonAnimation));
         }
 
-        IEnumerator<float> EMyCoroutine(GameObject toMove, SkeletonAnimation animator)
+        IEnumerator<float> EMoveLetter(GameObject toMove, SkeletonAnimation skeletonAnimation)
         {
             // Read once here, so later changes to the FSM variable do not redirect the letter.
             Vector3 targetPos = targetPosition.Value; // Will only get the value in the first frame
@@ -80,7 +80,7 @@ namespace HutongGames.PlayMaker.Actions
             toMove.gameObject.transform.position = targetPos; // Making sure it ends in the right place
             // Plays once on track 0 only after the letter lands, replacing whatever was playing on
             // that track.
-            animator.AnimationState.SetAnimation(0, animationName.Value, false);
+            skeletonAnimation.AnimationState.SetAnimation(0, animationName.Value, false);
 
             // The click sound plays only for title screen letters, on the shared click audio
             // source.
